@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News.TabletTemplates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class PodcastFullTabletTemplate : ContentView
+    {
+        public PodcastFullTabletTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News.TabletTemplates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Superdash4TabletTemplate : ContentView
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News.TabletTemplates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Superdash4TabletTemplate : ContentView
+    {
+        public Superdash4TabletTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace SelraRa.Framework.Controls.NoBorderEntry
+{
+    public class NoBorderEntryControl : Entry
+    {
+        public NoBorderEntryControl()
+        {
+        }
+    }
+
+}

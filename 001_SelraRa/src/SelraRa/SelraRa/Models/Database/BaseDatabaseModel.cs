@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace SelraRa.Models.Database
+{
+    public class BaseDatabaseModel
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraRa.Models.Database.Settings
+{
+    public class Manifest : BaseDatabaseModel
+    {
+        public int ManifestVersion { get; set; }
+    }
+}

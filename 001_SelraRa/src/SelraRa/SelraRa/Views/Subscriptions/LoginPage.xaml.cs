@@ -1,0 +1,18 @@
+using SelraRa.ViewModels.Subscriptions;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.Subscriptions
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LoginPage : ContentPage
+    {
+        LoginPageModel viewModel;
+
+        public LoginPage()
+        {
+            InitializeComponent();
+            BindingContext = viewModel = new LoginPageModel();
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+namespace SelraRa.Views.News.CommonTemplates
+{
+	[XamlCompilation (XamlCompilationOptions.Compile)]
+	public partial class StaticItemBannersOpenUrlTemplate : ContentView
+	{
+
+ 
+
+		public StaticItemBannersOpenUrlTemplate ()
+		{
+			InitializeComponent ();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using SelraRa.Framework.Utilities;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NewsBookmarksEmptyView : ContentView
+    {
+        public NewsBookmarksEmptyView()
+        {
+            InitializeComponent();
+        }
+    }
+}

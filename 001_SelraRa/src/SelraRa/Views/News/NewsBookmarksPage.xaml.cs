@@ -1,0 +1,30 @@
+using System;
+using SelraRa.Data;
+using SelraRa.Framework.Controls.CustomTabbedView;
+using SelraRa.Framework.Utilities;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NewsBookmarksPage : ContentPage, IActivePage
+    {
+        public NewsBookmarksPage()
+        {
+            InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await NewsView.LoadData(null, false);
+        }
+
+        public async void TabAppearing()
+        {
+            NewsView.SectionName = "bookmarks";
+            await NewsView.LoadData(null, false);
+        }
+    }
+}

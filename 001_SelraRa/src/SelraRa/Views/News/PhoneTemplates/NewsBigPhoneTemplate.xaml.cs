@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News.PhoneTemplates {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NewsBigPhoneTemplate : ContentView {
+        public NewsBigPhoneTemplate() {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using PanCardView;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Views.News.TabletTemplates
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class NewsDashboardTabletTemplate : ContentView
+    {
+        public NewsDashboardTabletTemplate()
+        {
+            InitializeComponent();
+        }
+    }
+}

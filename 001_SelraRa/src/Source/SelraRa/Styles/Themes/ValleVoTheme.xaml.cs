@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace SelraRa.Styles
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ValleVoTheme : ResourceDictionary
+    {
+        public ValleVoTheme()
+        {
+            InitializeComponent();
+        }
+    }
+}

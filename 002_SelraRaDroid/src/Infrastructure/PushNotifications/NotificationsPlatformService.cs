@@ -1,0 +1,15 @@
+using Android.App;
+using AndroidX.Core.App;
+using SelraRa.Services.Notifications;
+
+namespace SelraRa.Droid.Infrastructure.PushNotifications
+{
+    public class NotificationsPlatformService : INotificationsPlatformService
+    {
+        public bool GetApplicationNotificationSettings()
+        {
+            var notManager = NotificationManagerCompat.From(Application.Context);
+            return notManager.AreNotificationsEnabled();
+        }
+    }
+}
