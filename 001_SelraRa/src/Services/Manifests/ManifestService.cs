@@ -314,7 +314,7 @@ namespace SelraRa.Services.Manifests
 
                         // register for delegate links
                         // does not need for cutsom section (eg. pins)
-                        if (string.IsNullOrEmpty(settingsSection.Type))
+                        if (string.IsNullOrEmpty(settingsSubsection.Type))
                         {
                             try
                             {
@@ -390,7 +390,7 @@ namespace SelraRa.Services.Manifests
 
                         // register for delegate links
                         // does not need for cutsom section (eg. pins)
-                        if (string.IsNullOrEmpty(settingsSection.Type))
+                        if (string.IsNullOrEmpty(settingsSubsection.Type))
                         {
                             try
                             {

@@ -1,4 +1,3 @@
-using SelraRa.Services.Audio.Data;
 
 namespace SelraRa.Models.Podcasts
 {

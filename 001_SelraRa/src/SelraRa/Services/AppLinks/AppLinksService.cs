@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using SelraRa.Infrastructure;
 using SelraRa.Services.AppDiagnostics;
-using SelraRa.Services.Database;
 using Xamarin.Forms;
 
 namespace SelraRa.Services.AppLinks

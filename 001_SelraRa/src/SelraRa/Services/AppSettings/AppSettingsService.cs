@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using SelraRa.Models.Database.Settings;
-using SelraRa.Services.Database;
 
 namespace SelraRa.Services.AppSettings
 {

@@ -8,7 +8,6 @@ namespace SelraRa.ViewModels.Podcasts
     using System.Windows.Input;
 
     using SelraRa.ViewModels.News.Items;
-    using SelraRa.Models.Api.Podcasts;
     using SelraRa.Services.Podcasts;
 
     using MediaManager;
@@ -17,7 +16,6 @@ namespace SelraRa.ViewModels.Podcasts
 
     using Xamarin.Essentials;
     using Xamarin.Forms;
-    using SelraRa.Static;
     using SelraRa.Services.Subscriptions;
     using System.Net;
     using SelraRa.ViewModels.Subscriptions;

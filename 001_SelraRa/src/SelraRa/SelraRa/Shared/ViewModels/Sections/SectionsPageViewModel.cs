@@ -9,12 +9,8 @@ namespace SelraRa.ViewModels.Sections
 	using System.Linq;
     using System.Windows.Input;
 	using System.Threading.Tasks;
-    using SelraRa.Common.Navigation;
-    using SelraRa.Models.Api.Common;
     using SelraRa.Models.Database.Sections;
     using SelraRa.Services.Manifests;
-    using SelraRa.Services.Sections;
-    using SelraRa.Static;
     using SelraRa.Views.Sections;
     using Microsoft.AppCenter.Analytics;
     using MvvmHelpers;

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace SelraRa.Services.Api
+{
+    public interface IApiService
+    {
+        Task DownloadStories(string sectionName);
+    }
+}

@@ -1,0 +1,6 @@
+namespace SelraRa.Services.ExperimentalFlags
+{
+    public enum ExperimentalFlags
+    {
+    }
+}

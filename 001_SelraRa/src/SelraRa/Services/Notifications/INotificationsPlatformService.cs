@@ -1,0 +1,7 @@
+namespace SelraRa.Services.Notifications
+{
+    public interface INotificationsPlatformService
+    {
+        bool GetApplicationNotificationSettings();
+    }
+}
