@@ -22,7 +22,7 @@ namespace SelraRa.Views.Settings
             this.consentService = DependencyService.Resolve<IConsentService>();
             this.consentService.LoadWebViewConsentJs();
 
-            this.Title = settingsItem.Title;
+            this.Title = settingsItem.ItemTitle;
 
             if (settingsItem.Type == "web")
             {

@@ -313,7 +313,7 @@ namespace SelraRa
 
             INavigationService navigationService = DependencyService.Resolve<INavigationService>();
 
-            await navigationService.GoToSectionByUrl(url, navigateBackHome: true);
+            await navigationService.GoToSectionByUrl(url, setAsInitial: true);
         }
 
         /// <summary>

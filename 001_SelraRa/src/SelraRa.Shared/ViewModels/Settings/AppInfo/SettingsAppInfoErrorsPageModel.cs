@@ -51,7 +51,7 @@ namespace SelraRa.ViewModels.Settings.AppInfo
                 Type = s.Type,
                 Exception = s.Exception,
                 AppErrorTime = s.AppErrorTime,
-                AppStartTime = s.AppErrorTime,
+                AppStartTime = s.AppStartTime,
                 CrashId = s.CrashId,
                 Details = s.Details,
                 FirstItem = false,
