@@ -54,7 +54,7 @@ namespace Xamarin.Forms.Build
 
             var baseType = TypeName(root);
             var fields = new List<(string type, string name)>();
-            foreach (var element in root.Descendants())
+            foreach (var element in root.DescendantsAndSelf())
             {
                 var xName = (string)element.Attribute(XName.Get("Name", X2009)) ?? (string)element.Attribute(XName.Get("Name", X2006));
                 if (xName == null || element.Name.LocalName.Contains(".")) continue;

@@ -216,6 +216,8 @@ namespace Xamarin.Forms
             slot.Binding.Apply();
         }
 
+        public void SetBinding(BindableProperty targetProperty, string path) => SetBinding(targetProperty, new Binding(path));
+
         public void RemoveBinding(BindableProperty property)
         {
             var slot = GetSlot(property, false);

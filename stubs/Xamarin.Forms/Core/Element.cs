@@ -296,7 +296,7 @@ namespace Xamarin.Forms
 
         public virtual SizeRequest Measure(double widthConstraint, double heightConstraint, MeasureFlags flags = MeasureFlags.None) => new SizeRequest(new Size(WidthRequest, HeightRequest));
 
-        public void Layout(Rectangle bounds)
+        internal void Arrange(Rectangle bounds)
         {
             X = bounds.X; Y = bounds.Y; Width = bounds.Width; Height = bounds.Height;
             OnSizeAllocated(Width, Height);

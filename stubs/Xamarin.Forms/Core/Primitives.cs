@@ -102,7 +102,7 @@ namespace Xamarin.Forms
     {
         public override object ConvertFromInvariantString(string value)
         {
-            var p = value.Split(',').Select(s => double.Parse(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
+            var p = value.Split(value.Contains(",") ? new[] { ',' } : new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(s => double.Parse(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
             switch (p.Length)
             {
                 case 1: return new Thickness(p[0]);
@@ -226,7 +226,21 @@ namespace Xamarin.Forms
     }
 
     [Flags] public enum MeasureFlags { None = 0, IncludeMargins = 1 }
+    [TypeConverter(typeof(TextAlignmentConverter))]
     public enum TextAlignment { Start, Center, End }
+
+    public sealed class TextAlignmentConverter : TypeConverter
+    {
+        public override object ConvertFromInvariantString(string value)
+        {
+            switch (value?.Trim().ToLowerInvariant())
+            {
+                case "center": case "middle": return TextAlignment.Center;
+                case "end": case "right": return TextAlignment.End;
+                default: return TextAlignment.Start;
+            }
+        }
+    }
     [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
     public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     public enum TextTransform { None, Default, Lowercase, Uppercase }

@@ -301,7 +301,7 @@ namespace Xamarin.Forms
             view.TranslationX = x; view.TranslationY = y;
             return Task.FromResult(true);
         }
-        public static Task<bool> LayoutTo(this VisualElement view, Rectangle bounds, uint length = 250, Easing easing = null) { view.Layout(bounds); return Task.FromResult(true); }
+        public static Task<bool> LayoutTo(this VisualElement view, Rectangle bounds, uint length = 250, Easing easing = null) { view.Arrange(bounds); return Task.FromResult(true); }
         public static void CancelAnimations(this VisualElement view) { }
     }
 }

@@ -10,7 +10,6 @@ using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SelraRa.Classes;
 using SelraRa.Models.Database.News;
 using SelraRa.Models.Database.Sections;
 using SelraRa.Services.Api;
@@ -32,6 +31,17 @@ namespace SelraRa.Views.News
   [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class NewsSectionView : ContentView, INotifyPropertyChanged
   {
+    public static readonly BindableProperty SectionNameProperty =
+      BindableProperty.Create("SectionName", typeof(string), typeof(NewsSectionView), null, propertyChanged: sectionNamePropertyChanged);
+
+    public static readonly BindableProperty SectionProperty =
+      BindableProperty.Create("Section", typeof(Section), typeof(NewsSectionView), null);
+
+    /// <summary>
+    /// When each section was last downloaded
+    /// </summary>
+    public static Dictionary<string, DateTime> ReloadedSections = new Dictionary<string, DateTime>();
+
     /// <summary>
     /// Section name to load
     /// </summary>

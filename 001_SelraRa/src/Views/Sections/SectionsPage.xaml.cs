@@ -1,12 +1,12 @@
 using SelraRa.Framework.Controls;
+using CustomTabbedView = SelraRa.Framework.Controls.CustomTabbedView;
 using SelraRa.ViewModels.Sections;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SelraRa.Views.Sections {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SectionsPage : ContentPage, CustomTabbedView.IActivePage {
-        private static DataTemplate CreateSectionCellTemplate() {
+        private static DataTemplate CreateBasicSectionCellTemplate() {
             return new DataTemplate(() => {
                 var cell = new Grid();
                 cell.SetBinding(VisualElement.BackgroundColorProperty, nameof(SectionsCellViewModel.Color));

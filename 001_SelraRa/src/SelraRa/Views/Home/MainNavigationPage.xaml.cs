@@ -8,10 +8,12 @@ namespace SelraRa.Views.Home
     {
         public MainNavigationPage() : base()
         {
+            InitializeComponent();
         }
 
         public MainNavigationPage(Page root) : base(root)
         {
+            InitializeComponent();
         }
     }
 }

@@ -1,4 +1,3 @@
-using SelraRa.Framework.Utilities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

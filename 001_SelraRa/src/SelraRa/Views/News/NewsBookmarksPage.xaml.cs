@@ -1,7 +1,5 @@
 using System;
-using SelraRa.Data;
 using SelraRa.Framework.Controls.CustomTabbedView;
-using SelraRa.Framework.Utilities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,15 +5,15 @@ namespace SelraRa.Views.Sections
 {
     public partial class SectionsPage : ContentPage, IActivePage
     {
-        object FindResource(string key)
-        {
-            if (Resources != null && Resources.TryGetValue(key, out var value))
-                return value;
+        object CreateSectionWithoutSubsectionsCell() => CreateSectionWithoutSubsectionsTemplate().CreateContent();
 
-            return Application.Current.Resources[key];
-        }
+        object CreateSectionWithSubsectionsCell() => new SectionWithSubsectionsCellTemplate().LoadDataTemplate();
 
-        DataTemplate SectionCellTemplate()
+        object CreateSubsectionCell() => new SubsectionCellTemplate().LoadDataTemplate();
+
+        object CreateSubsectionsExpanderCell() => CreateSectionCellTemplate().CreateContent();
+
+        DataTemplate CreateSectionWithoutSubsectionsTemplate()
         {
             return new DataTemplate(() =>
             {

@@ -1,8 +1,6 @@
 using SelraRa.Framework.Controls;
-using SelraRa.Other;
-using SelraRa.Services.Analytics;
+using CustomTabbedView = SelraRa.Framework.Controls.CustomTabbedView;
 using SelraRa.Services.Navigation;
-using SelraRa.Themes.Resources;
 using SelraRa.ViewModels.Sections;
 using SelraRa.Views.Home;
 using SelraRa.Views.Podcasts;
@@ -17,11 +15,6 @@ namespace SelraRa.Views.Sections
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SectionsPage : ContentPage, CustomTabbedView.IActivePage
     {
-		public SectionsPage()
-		{
-			InitializeComponent();
-		}
-
 		private void InitializeComponent()
 		{
 			var nameScope = NameScope.GetNameScope(this) ?? new NameScope();
@@ -100,6 +93,5 @@ namespace SelraRa.Views.Sections
 
 		static Color ResourceColor(string key) => (Color)Application.Current.Resources[key];
 
-		void ListView_ItemSelected(System.Object sender, Xamarin.Forms.SelectedItemChangedEventArgs e) => ((ListView)sender).SelectedItem = null;
 	}
 }

@@ -1,8 +1,4 @@
-using SelraRa.Helpers;
-using SelraRa.Services.Interface;
-using SelraRa.Views.Settings.EssentialSettings;
 using SelraRa.ViewModels.Settings;
-using Beldavo.Common.Db;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -19,6 +15,8 @@ namespace SelraRa.Views.Settings
         public SettingsPage()
         {
             InitializeComponent();
+            ((SettingsGroupItemDataTemplateSelector)Resources["TemplateSelector"]).UserNotLoggedInTemplate = new DataTemplate(LoadDataTemplate);
+            BindableLayout.SetItemTemplate(GroupsLayout, new DataTemplate(CreateSettingsGroupView));
             firstLoad = true;
 
             BindingContext = viewModel = new SettingsPageModel();

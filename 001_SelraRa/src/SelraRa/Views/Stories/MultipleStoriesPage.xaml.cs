@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using PanCardView;
 using PanCardView.EventArgs;
 
-using SelraRa.Utility;
 using SelraRa.ViewModels.Stories;
 using SelraRa.Framework.Controls.TintedImage;
 

@@ -1,6 +1,5 @@
 using System;
 using SelraRa.Framework.Controls.AspectRatioView;
-using SelraRa.Framework.Helpers;
 using FFImageLoading.Forms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -10,6 +9,11 @@ namespace SelraRa.Views.News.TabletTemplates
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class NewsDashboardTabletTemplate : ContentView
     {
+        public NewsDashboardTabletTemplate()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             Padding = new Thickness(0);

@@ -7,7 +7,6 @@ using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using SelraRa.Framework.Controls.CustomTabbedView;
 namespace SelraRa.Views.Sections
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SectionsPage : ContentPage, IActivePage
     {
         SectionsPageViewModel viewModel;

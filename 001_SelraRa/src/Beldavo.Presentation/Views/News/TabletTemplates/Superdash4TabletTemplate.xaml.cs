@@ -5,7 +5,13 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace SelraRa.Views.News.TabletTemplates {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Superdash4TabletTemplate : ContentView {
+        public Superdash4TabletTemplate()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent() {
             StringNullOrEmptyBoolConverter stringNullOrEmptyBoolConverter = new StringNullOrEmptyBoolConverter();
             Resources = new ResourceDictionary();

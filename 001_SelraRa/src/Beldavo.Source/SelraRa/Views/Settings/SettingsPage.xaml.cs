@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace SelraRa.Views.Settings
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SettingsPage : ContentPage
     {
         private View CreateSettingsGroupView()

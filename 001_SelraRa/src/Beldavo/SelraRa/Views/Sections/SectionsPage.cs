@@ -1,33 +1,22 @@
 using System.Windows.Input;
-using SelraRa.Controllers;
 using SelraRa.Framework.Controls.CustomTabbedView;
 using SelraRa.ViewModels.Sections;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static SelraRa.Controllers.SectionController;
 
 namespace SelraRa.Views.Sections
 {
     /// <summary>
     /// The SectionsPage XAML Code Behind
     /// </summary>
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SectionsPage : ContentPage, IActivePage
     {
         /// <summary>
-        /// Main Page Constructor
-        /// </summary>
-        public SectionsPage()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
         /// Builds the cell shown for each section in the list
         /// </summary>
-        private sealed class SectionCellTemplate
+        private sealed class SubsectionCellTemplate
         {
             internal object LoadDataTemplate()
             {

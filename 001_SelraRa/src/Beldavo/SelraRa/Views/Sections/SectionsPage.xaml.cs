@@ -5,7 +5,6 @@ using Plugin.LatestVersion;
 using SelraRa.Framework.Controls.CustomTabbedView;
 using Xamarin.Forms;
 using SelraRa.ViewModels.Sections;
-using Xamarin.Forms.Extensions;
 using SelraRa.Views.Podcasts;
 using SelraRa.ViewModels.Home;
 using SelraRa.Views.Home;

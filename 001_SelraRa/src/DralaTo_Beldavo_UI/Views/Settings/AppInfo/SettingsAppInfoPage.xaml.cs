@@ -1,15 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SelraRa.Models.Settings.Service;
-using SelraRa.Services.Settings.AppInfo;
 using SelraRa.ViewModels.Settings.AppInfo;
 
 namespace SelraRa.Views.Settings.AppInfo
 {
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class SettingsAppInfoPage : ContentPage
     {
-        private void InitializeComponent()
+        private void BuildAppInfoContent()
         {
             SetBinding(TitleProperty, nameof(SettingsAppInfoPageModel.Title));
 
@@ -64,7 +61,8 @@ namespace SelraRa.Views.Settings.AppInfo
             AddRow(layout, "Subscribed", nameof(SettingsAppInfoPageModel.SubscriptionIsSubscribed));
             AddRow(layout, "Customer registration id", nameof(SettingsAppInfoPageModel.SubscriptionCustomerRegistrationId));
 
-            Content = new ScrollView { Content = layout };
+            layout.Children.Add(CreateAppInfoDetailsLayout());
+            AppInfoHost.Children.Add(layout);
         }
 
         private static void AddRow(StackLayout layout, string caption, string path)

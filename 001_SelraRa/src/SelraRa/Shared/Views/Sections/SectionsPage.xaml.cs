@@ -1,4 +1,5 @@
 using SelraRa.Framework.Controls;
+using CustomTabbedView = SelraRa.Framework.Controls.CustomTabbedView;
 using SelraRa.Models;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
@@ -6,10 +7,9 @@ using Xamarin.Forms.Xaml;
 
 namespace SelraRa.Views.Sections
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class SectionsPage : ContentPage, CustomTabbedView.IActivePage
 	{
-		private sealed partial class SectionCellTemplate
+		private sealed partial class SectionWithSubsectionsCellTemplate
 		{
 			internal object LoadDataTemplate()
 			{

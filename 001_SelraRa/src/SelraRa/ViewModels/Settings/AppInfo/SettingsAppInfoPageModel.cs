@@ -434,7 +434,7 @@ namespace SelraRa.ViewModels.Settings.AppInfo
             // Track event
             Analytics.TrackEvent("Settings_AppInfo_Load");
 
-            AppName = AppInfo.Name;
+            AppName = Xamarin.Essentials.AppInfo.Name;
             AppVersion = $"{VersionTracking.CurrentVersion} ({VersionTracking.CurrentBuild})";
             AppPlatform = Device.RuntimePlatform;
 

@@ -1,4 +1,3 @@
-using SelraRa.ViewModels.News.TabletTemplates;
 using SelraRa.ViewModels.News;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,4 +1,8 @@
+using SelraRa.Infrastructure;
 using SelraRa.ViewModels.Settings.AppInfo;
+using Plugin.LatestVersion;
+using System;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -12,10 +16,26 @@ namespace SelraRa.Views.Settings.AppInfo
 		public SettingsAppInfoPage()
 		{
 			InitializeComponent();
+			BuildAppInfoContent();
 			NavigationPage.SetBackButtonTitle(this, string.Empty);
 
 			BindingContext = viewModel = new SettingsAppInfoPageModel();
 			viewModel.LoadData();
+		}
+
+		async void OnGetLatestVersionButtonClicked(object sender, EventArgs e)
+		{
+			await CrossLatestVersion.Current.OpenAppInStore();
+		}
+
+		async void OnEmailUsButtonClicked(object sender, EventArgs e)
+		{
+			await Email.ComposeAsync(new EmailMessage { Subject = $"{viewModel.AppName} {viewModel.AppVersion}" });
+		}
+
+		async void OnGitHubButtonClicked(object sender, EventArgs e)
+		{
+			await Launcher.OpenAsync(Constants.App_AppLinkUrl);
 		}
 	}
 }

@@ -41,5 +41,10 @@ namespace SelraRa.Views.Podcasts
         {
             PopupNavigation.Instance.PopAllAsync(true);
         }
+
+        private void CloseClicked(object sender, EventArgs e)
+        {
+            ClosePage();
+        }
     }
 }

@@ -1,4 +1,3 @@
-using SelraRa.Interfaces;
 using SelraRa.ViewModels.Settings.AppInfo;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

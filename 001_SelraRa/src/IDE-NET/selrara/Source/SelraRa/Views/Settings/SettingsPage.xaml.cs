@@ -77,7 +77,7 @@ namespace SelraRa.Views.Settings
             // Hairline separator
             new BoxView
             {
-              Style = (Style)Resources["HairlineSeparator"]
+              Style = (Style)Application.Current.Resources["HairlineSeparator"]
             }
           }
         };

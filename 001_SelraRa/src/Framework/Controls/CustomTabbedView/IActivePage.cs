@@ -1,0 +1,7 @@
+namespace SelraRa.Framework.Controls.CustomTabbedView
+{
+    public interface IActivePage
+    {
+        void TabAppearing();
+    }
+}
