@@ -18,6 +18,16 @@ namespace SelraRa.StandIns
         public static bool Tablet;
         public static bool Online = true;
 
+        /// <summary>The device's hosts file: web site hosts the host points at this machine (host name to base URL).</summary>
+        public static readonly System.Collections.Generic.Dictionary<string, string> HostAliases = new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>The address a request for <paramref name="url"/> goes to, after the hosts file.</summary>
+        public static string MapUrl(string url)
+        {
+            if (!Uri.TryCreate(url, UriKind.Absolute, out var uri) || !HostAliases.TryGetValue(uri.Host, out var target)) return url;
+            return target.TrimEnd('/') + uri.PathAndQuery;
+        }
+
         public static void Write(string line) => Output?.Invoke(line);
     }
 }

@@ -66,7 +66,7 @@ namespace OneTrust
             }
         }
 
-        IEnumerable<string> CategoryIds => ((JArray)Data["preferenceCenter"]?["Groups"] ?? new JArray()).Select(g => g.Value<string>("CustomGroupId"));
+        IEnumerable<string> CategoryIds => ((JArray)Data["preferenceCenter"]?["groups"] ?? new JArray()).Select(g => g.Value<string>("OptanonGroupId"));
 
         public void bannerAccept() => SaveAll(1);
         public void preferenceCenterAcceptAll() => SaveAll(1);

@@ -8,8 +8,12 @@ using Xamarin.Forms;
 
 namespace PanCardView
 {
+    [ContentProperty("Children")]
     public class CardsView : ItemsView
     {
+        /// <summary>Views laid over the cards (indicators, arrows).</summary>
+        public System.Collections.Generic.IList<View> Children { get; }
+
         public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(CardsView), -1, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((CardsView)b).OnSelectedIndexChanged((int)o, (int)n));
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedItem), typeof(object), typeof(CardsView), null, BindingMode.TwoWay);
@@ -23,6 +27,9 @@ namespace PanCardView
 
         public CardsView()
         {
+            var children = new System.Collections.ObjectModel.ObservableCollection<View>();
+            children.CollectionChanged += (s, e) => { if (e.NewItems != null) foreach (View v in e.NewItems) v.Parent = this; };
+            Children = children;
             PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName == "RealisedItems" || e.PropertyName == nameof(ItemsSource) || e.PropertyName == nameof(ItemTemplate)) ShowSelected();

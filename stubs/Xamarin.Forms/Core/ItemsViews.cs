@@ -109,11 +109,12 @@ namespace Xamarin.Forms
     public abstract class ItemsLayout : BindableObject, IItemsLayout
     {
         protected ItemsLayout(ItemsLayoutOrientation orientation) { Orientation = orientation; }
-        public ItemsLayoutOrientation Orientation { get; }
+        public ItemsLayoutOrientation Orientation { get; set; }
     }
 
     public class LinearItemsLayout : ItemsLayout
     {
+        public LinearItemsLayout() : base(ItemsLayoutOrientation.Vertical) { }
         public LinearItemsLayout(ItemsLayoutOrientation orientation) : base(orientation) { }
         public static readonly IItemsLayout Vertical = new LinearItemsLayout(ItemsLayoutOrientation.Vertical);
         public static readonly IItemsLayout Horizontal = new LinearItemsLayout(ItemsLayoutOrientation.Horizontal);

@@ -225,6 +225,17 @@ namespace Xamarin.Forms
         public override object ConvertFromInvariantString(string value) => Constraint.Constant(double.Parse(value, CultureInfo.InvariantCulture));
     }
 
+    /// <summary>A RelativeLayout constraint written in XAML; nothing is laid out, so it keeps only its constant.</summary>
+    public class ConstraintExpression : Xamarin.Forms.Xaml.IMarkupExtension
+    {
+        public ConstraintType Type { get; set; }
+        public string Property { get; set; }
+        public string ElementName { get; set; }
+        public double Factor { get; set; } = 1;
+        public double Constant { get; set; }
+        public object ProvideValue(IServiceProvider serviceProvider) => Constraint.Constant(Constant);
+    }
+
     public class RelativeLayout : Layout<View>
     {
         public static readonly BindableProperty XConstraintProperty = BindableProperty.CreateAttached("XConstraint", typeof(Constraint), typeof(RelativeLayout), null);
@@ -265,6 +276,7 @@ namespace Xamarin.Forms
         public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
     }
 
+    [ContentProperty("Content")]
     public class ScrollView : Layout
     {
         public static readonly BindableProperty ContentProperty = BindableProperty.Create(nameof(Content), typeof(View), typeof(ScrollView), null,

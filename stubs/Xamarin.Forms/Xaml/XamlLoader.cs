@@ -14,7 +14,7 @@ namespace Xamarin.Forms.Xaml
         public static TXaml LoadFromXaml<TXaml>(this TXaml view, Type callingType)
         {
             var text = XamlLoader.ReadResource(callingType);
-            new XamlLoader(view).Load(XDocument.Parse(text).Root);
+            new XamlLoader(view).Load(XDocument.Parse(text, LoadOptions.SetLineInfo).Root);
             return view;
         }
 
@@ -65,7 +65,7 @@ namespace Xamarin.Forms.Xaml
             lock (typeCache)
             {
                 if (typeCache.TryGetValue(key, out var cached)) return cached;
-                var type = FindType(ns.NamespaceName, name) ?? FindType(ns.NamespaceName, name + "Extension");
+                var type = FindType(ns.NamespaceName, name) ?? FindType(ns.NamespaceName, name + "Extension") ?? FindType(ns.NamespaceName, name + "`1");
                 typeCache[key] = type;
                 return type;
             }
@@ -188,6 +188,19 @@ namespace Xamarin.Forms.Xaml
 
         void Fill(object instance, XElement element)
         {
+            try
+            {
+                FillCore(instance, element);
+            }
+            catch (Exception e) when (!(e is XamlParseException))
+            {
+                var line = ((System.Xml.IXmlLineInfo)element).LineNumber;
+                throw new XamlParseException($"line {line}: <{element.Name.LocalName}>: {e.Message}", e);
+            }
+        }
+
+        void FillCore(object instance, XElement element)
+        {
             var pushed = false;
             // resources first, so the element's own attributes can use them
             foreach (var child in element.Elements().Where(e => e.Name.LocalName.EndsWith(".Resources")).ToList())
@@ -255,6 +268,17 @@ namespace Xamarin.Forms.Xaml
             }
         }
 
+        /// <summary>The most derived public property of that name (a `new` property hides its base's).</summary>
+        internal static PropertyInfo FindProperty(Type type, string name)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var p = t.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+                if (p != null) return p;
+            }
+            return null;
+        }
+
         static string ContentPropertyName(Type type)
         {
             for (var t = type; t != null; t = t.BaseType)
@@ -274,7 +298,7 @@ namespace Xamarin.Forms.Xaml
                 if (instance is IList list) { foreach (var c in children) list.Add(Create(c)); return; }
                 throw new XamlParseException($"{instance.GetType().Name} has no content property");
             }
-            var prop = instance.GetType().GetProperty(cp);
+            var prop = FindProperty(instance.GetType(), cp);
             AssignChildren(instance, element, prop, children);
         }
 
@@ -283,7 +307,7 @@ namespace Xamarin.Forms.Xaml
             var targetType = (instance as Style)?.TargetType ?? (instance as TriggerBase)?.TargetType;
             var current = prop?.GetValue(instance);
             var isCollection = current is IList || current != null && current.GetType().GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>));
-            if (prop != null && isCollection && !(current is string) && (children.Count > 1 || !prop.PropertyType.IsInstanceOfType(PeekType(children[0]))))
+            if (prop != null && isCollection && !(current is string) && (children.Count > 1 || prop.SetMethod == null || !prop.SetMethod.IsPublic || !IsAssignable(prop.PropertyType, children[0])))
             {
                 foreach (var c in children) AddToCollection(current, CreateWithTarget(c, targetType));
                 return;
@@ -298,14 +322,18 @@ namespace Xamarin.Forms.Xaml
             throw new XamlParseException($"{instance.GetType().Name}.{prop?.Name} cannot take {children.Count} children");
         }
 
-        object PeekType(XElement e) => null;
+        static bool IsAssignable(Type propertyType, XElement e)
+        {
+            var type = ResolveType(e.Name.Namespace, e.Name.LocalName);
+            return type != null && propertyType.IsAssignableFrom(type);
+        }
 
         static void AddToCollection(object collection, object value)
         {
             if (collection is IList list) { list.Add(value); return; }
-            collection.GetType().GetMethod("Add", new[] { value?.GetType() ?? typeof(object) })?.Invoke(collection, new[] { value });
-            if (collection.GetType().GetMethod("Add", new[] { value?.GetType() ?? typeof(object) }) == null)
-                collection.GetType().GetMethods().First(m => m.Name == "Add" && m.GetParameters().Length == 1).Invoke(collection, new[] { value });
+            var iface = collection.GetType().GetInterfaces().First(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>)
+                && (value == null || i.GetGenericArguments()[0].IsInstanceOfType(value)));
+            iface.GetMethod("Add").Invoke(collection, new[] { value });
         }
 
         object CreateWithTarget(XElement child, Type targetType)
@@ -374,7 +402,7 @@ namespace Xamarin.Forms.Xaml
             var propName = local.Substring(dot + 1);
             var ownerType = ResolveType(memberName.Namespace, ownerName);
             var items = child.Elements().Where(e => !Ignored.Contains(e.Name.NamespaceName)).ToList();
-            var prop = instance.GetType().GetProperty(propName, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
+            var prop = FindProperty(instance.GetType(), propName);
             if (prop != null && ownerType != null && ownerType.IsAssignableFrom(instance.GetType()))
             {
                 if (items.Count == 0) { if (!string.IsNullOrWhiteSpace(child.Value)) SetMember(instance, element, XName.Get(propName), child.Value.Trim(), null); return; }
@@ -425,8 +453,7 @@ namespace Xamarin.Forms.Xaml
             }
 
             var bindable = instance is BindableObject ? BindableProperty.Find(type, local) : null;
-            var prop = type.GetProperty(local, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
-                ?? type.GetProperties().FirstOrDefault(p => p.Name == local);
+            var prop = FindProperty(type, local);
             if (bindable == null && prop == null) throw new XamlParseException($"No property {local} on {type.Name}");
 
             object result;
@@ -446,7 +473,7 @@ namespace Xamarin.Forms.Xaml
 
         static void SetMemberValue(object instance, string name, object value)
         {
-            var prop = instance.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy);
+            var prop = FindProperty(instance.GetType(), name);
             if (instance is BindableObject b && BindableProperty.Find(instance.GetType(), name) is BindableProperty bp) { ApplyValue(b, bp, value); return; }
             if (value is BindingBase && prop.PropertyType != typeof(BindingBase) && !typeof(BindingBase).IsAssignableFrom(prop.PropertyType))
                 throw new XamlParseException($"Cannot bind {instance.GetType().Name}.{name}: it is not a bindable property");

@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 namespace SelraRa.Droid {
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.0.93")]
     public partial class Resource {
         public class Xml {
             // aapt resource value: 0x7F120000

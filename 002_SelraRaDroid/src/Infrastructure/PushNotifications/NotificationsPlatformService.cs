@@ -2,6 +2,8 @@ using Android.App;
 using AndroidX.Core.App;
 using SelraRa.Services.Notifications;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelraRa.Droid.Infrastructure.PushNotifications.NotificationsPlatformService))]
+
 namespace SelraRa.Droid.Infrastructure.PushNotifications
 {
     public class NotificationsPlatformService : INotificationsPlatformService

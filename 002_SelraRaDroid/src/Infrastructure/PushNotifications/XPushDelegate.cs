@@ -5,6 +5,8 @@ using static IE.Imobile.Extremepush.PushConnector;
 using JavaObject = Java.Lang.Object;
 using Plugin.CurrentActivity;
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelraRa.Droid.Infrastructure.PushNotifications.XPushDelegate))]
+
 namespace SelraRa.Droid.Infrastructure.PushNotifications
 {
     public class XPushDelegate : JavaObject, IXPushDelegate

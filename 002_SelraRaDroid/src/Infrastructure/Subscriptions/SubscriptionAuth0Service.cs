@@ -6,6 +6,8 @@ using IdentityModel.OidcClient;
 using Xamarin.Forms;
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(SelraRa.Droid.Infrastructure.Subscriptions.SubscriptionAuth0Service))]
+
 namespace SelraRa.Droid.Infrastructure.Subscriptions
 {
     public class SubscriptionAuth0Service : ISubscriptionAuth0Service

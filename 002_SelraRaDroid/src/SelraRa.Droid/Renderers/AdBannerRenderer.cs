@@ -7,6 +7,8 @@ using SelraRa.Framework.Controls.Ads;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(AdBanner), typeof(SelraRa.Droid.Renderers.AdBannerRenderer))]
+
 namespace SelraRa.Droid.Renderers
 {
     public class AdBannerRenderer : ViewRenderer

@@ -2,6 +2,8 @@ using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(Slider), typeof(SelraRa.Droid.Renderers.CustomSliderRenderer))]
+
 namespace SelraRa.Droid.Renderers
 {
     public class CustomSliderRenderer : SliderRenderer

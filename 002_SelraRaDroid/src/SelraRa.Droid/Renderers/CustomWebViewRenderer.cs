@@ -9,6 +9,8 @@ using SelraRa.Framework.Controls.CustomWebView;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(CustomWebViewControl), typeof(SelraRa.Droid.Renderers.CustomWebViewRenderer))]
+
 namespace SelraRa.Droid.Renderers
 {
     public class CustomWebViewRenderer : WebViewRenderer

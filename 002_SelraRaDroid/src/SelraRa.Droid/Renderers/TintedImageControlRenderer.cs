@@ -5,6 +5,8 @@ using SelraRa.Framework.Controls.TintedImage;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(TintedImageControl), typeof(SelraRa.Droid.Renderers.TintedImageControlRenderer))]
+
 namespace SelraRa.Droid.Renderers
 {
     public class TintedImageControlRenderer : ImageRenderer

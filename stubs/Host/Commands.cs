@@ -1,0 +1,206 @@
+// Part of the Android host stand-in: the commands a person types (one a line), delivered to the app on its UI thread.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+
+namespace SelraRa.Host
+{
+    public sealed class CommandException : Exception
+    {
+        public CommandException(string message) : base(message) { }
+    }
+
+    public sealed class Commands
+    {
+        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
+
+        readonly AndroidDevice device;
+
+        public Commands(AndroidDevice device) { this.device = device; }
+
+        /// <summary>Runs one command line; returns what it prints (the screen for `screen`).</summary>
+        public string Execute(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0) return null;
+            var space = line.IndexOf(' ');
+            var verb = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            switch (verb)
+            {
+                case "screen":
+                    device.Settle();
+                    return device.Ui.Invoke(() => Screen.Print(Screen.Read(device.App)));
+                case "tap":
+                    Tap(rest);
+                    break;
+                case "type":
+                    Type(rest);
+                    break;
+                case "slide":
+                    Slide(rest);
+                    break;
+                case "pull":
+                    Pull();
+                    break;
+                case "back":
+                    device.Settle();
+                    device.Ui.Invoke(Back);
+                    break;
+                case "link":
+                    if (rest.Length == 0) throw new CommandException("link needs a URL");
+                    device.OpenLink(rest);
+                    break;
+                case "sleep":
+                    device.Sleep();
+                    break;
+                case "resume":
+                    device.Resume();
+                    break;
+                case "offline":
+                case "online":
+                    device.Ui.Invoke(() => Xamarin.Essentials.Connectivity.SetOnline(verb == "online"));
+                    break;
+                case "wait":
+                    if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) throw new CommandException("wait needs a number of seconds");
+                    Thread.Sleep(TimeSpan.FromSeconds(seconds));
+                    break;
+                case "help":
+                    return Help;
+                default:
+                    throw new CommandException("unknown command: " + verb + "\n" + Help);
+            }
+            device.Settle();
+            return null;
+        }
+
+        static (string text, int n) Split(string rest)
+        {
+            var parts = rest.Split(' ');
+            if (parts.Length > 1 && int.TryParse(parts[parts.Length - 1], out var n)) return (string.Join(" ", parts.Take(parts.Length - 1)), n);
+            return (rest, 1);
+        }
+
+        static bool Same(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
+
+        ScreenItem Find(string what, int n, Func<ScreenItem, bool> filter)
+        {
+            var items = Screen.Read(device.App).Where(filter).ToList();
+            var exact = items.Where(i => Same(i.Name, what) || Same(i.Target as string, what)).ToList();
+            var matches = exact.Count > 0 ? exact : items.Where(i => i.Text != null && i.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            if (matches.Count < n) throw new CommandException($"nothing on screen matches \"{what}\"" + (n > 1 ? $" {n} times" : ""));
+            return matches[n - 1];
+        }
+
+        void Tap(string rest)
+        {
+            var (what, n) = Split(rest);
+            if (what.Length == 0) throw new CommandException("tap needs a text or name");
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var item = Find(what, n, i => i.Tap != null);
+                item.Tap();
+            });
+        }
+
+        void Type(string rest)
+        {
+            var space = rest.IndexOf(' ');
+            if (space < 0) throw new CommandException("type needs a name or placeholder and a text");
+            var (what, text) = (rest.Substring(0, space), rest.Substring(space + 1));
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var item = Find(what, 1, i => i.Element is Entry);
+                ((Entry)item.Element).Text = text;
+            });
+        }
+
+        void Slide(string rest)
+        {
+            var space = rest.LastIndexOf(' ');
+            if (space < 0 || !double.TryParse(rest.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
+                throw new CommandException("slide needs a name and a value");
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var item = Find(rest.Substring(0, space), 1, i => i.Element is Slider);
+                ((Slider)item.Element).SendDrag(value);
+            });
+        }
+
+        void Pull()
+        {
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var refresh = Screen.VisibleRoots(device.App).SelectMany(r => new Element[] { r }.Concat(Descendants(r))).OfType<RefreshView>()
+                    .FirstOrDefault(v => v.IsVisible && Shown(v)) ?? throw new CommandException("nothing on screen can be pulled to refresh");
+                refresh.IsRefreshing = true;
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Descendants(Element e)
+        {
+            foreach (var c in e.LogicalChildren)
+            {
+                yield return c;
+                foreach (var d in Descendants(c)) yield return d;
+            }
+        }
+
+        bool Shown(Element element)
+        {
+            var items = Screen.Read(device.App);
+            return items.Any(i => i.Element != null && IsInside(i.Element, element));
+        }
+
+        static bool IsInside(Element e, Element ancestor)
+        {
+            for (; e != null; e = e.Parent) if (e == ancestor) return true;
+            return false;
+        }
+
+        void Back()
+        {
+            var dialog = Page.Dialogs.LastOrDefault();
+            if (dialog != null)
+            {
+                dialog.Choose(dialog.Cancel);
+                return;
+            }
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed()) _ = PopupNavigation.Instance.RemovePageAsync(popup);
+                return;
+            }
+            var modal = device.App.Navigation.ModalStack.LastOrDefault();
+            if (modal != null)
+            {
+                if (!modal.SendBackButtonPressed()) _ = device.App.Navigation.PopModalAsync();
+                return;
+            }
+            if (!BackInStack(device.App.MainPage)) SelraRa.StandIns.PluginHost.Write("(nothing to go back to)");
+        }
+
+        static bool BackInStack(Page page)
+        {
+            switch (page)
+            {
+                case NavigationPage nav:
+                    if (nav.Pages.Count > 1) return nav.SendBackButtonPressed();
+                    return BackInStack(nav.CurrentPage);
+                case TabbedPage tabs:
+                    return BackInStack(tabs.CurrentPage);
+                default:
+                    return page?.SendBackButtonPressed() ?? false;
+            }
+        }
+    }
+}
