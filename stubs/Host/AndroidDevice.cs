@@ -59,6 +59,8 @@ namespace SelraRa.Host
 
             PluginHost.AppDataDirectory = Options.DataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".selrara", Options.PackageName);
             Directory.CreateDirectory(PluginHost.AppDataDirectory);
+            // Android's LocalApplicationData is the app's own files folder
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", PluginHost.AppDataDirectory);
             PluginHost.PackageName = Options.PackageName;
             PluginHost.VersionString = Options.InstalledVersion;
             PluginHost.Tablet = Options.Tablet;

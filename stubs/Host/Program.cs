@@ -35,6 +35,7 @@ namespace SelraRa.Host
                 device.Settle();
                 Console.WriteLine($"SelraRa started ({options.PackageName}, {(options.Tablet ? "tablet" : "phone")}), server {device.ServerUrl}, data {PluginHost.AppDataDirectory}");
                 Console.WriteLine(Commands.Help);
+                Prompt(output);
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
@@ -48,9 +49,16 @@ namespace SelraRa.Host
                     {
                         lock (output) Console.WriteLine("! " + e.Message);
                     }
+                    Prompt(output);
                 }
             }
             return 0;
+        }
+
+        /// <summary>The line that says the last command is done and the next can be typed.</summary>
+        static void Prompt(object output)
+        {
+            lock (output) Console.WriteLine(">");
         }
     }
 }

@@ -11,16 +11,24 @@ using Xunit;
 namespace SelraRa.Tests
 {
     /// <summary>Part 2: every page, view and template of the app opens with its XAML, resources and named elements.</summary>
-    class TmpNps : SelraRa.Services.Notifications.INotificationsPlatformService { public bool GetApplicationNotificationSettings() => true; }
+    [Collection("app")]
     public class ViewsTests
     {
+        readonly AppFixture fixture;
+
+        public ViewsTests(AppFixture fixture) { this.fixture = fixture; }
+
         [Fact]
         public void EveryPageViewAndTemplateOpensWithItsNamedElements()
         {
-            using var device = new TestDevice();
-            var app = new App();
-            DependencyService.RegisterSingleton<SelraRa.Services.Notifications.INotificationsPlatformService>(new TmpNps());
-            Assert.IsType<MainNavigationPage>(app.MainPage);
+            fixture.Device.Ui.Invoke(OpenEveryView);
+            fixture.Device.Settle();
+            Assert.Empty(fixture.Device.Crashes);
+        }
+
+        void OpenEveryView()
+        {
+            Assert.IsType<MainNavigationPage>(Application.Current.MainPage);
 
             var assembly = typeof(App).Assembly;
             var xamlTypes = assembly.GetCustomAttributes<XamlResourceIdAttribute>().Select(a => a.Type);

@@ -1,0 +1,44 @@
+using System.IO;
+using System.Linq;
+using SelraRa.Models.Database.Sections;
+using SQLite;
+using Xunit;
+
+namespace SelraRa.Tests
+{
+    /// <summary>Part 3: the app starts from the host and shows the News tab; without a server it shows its loading error.</summary>
+    public class StartTests
+    {
+        [Fact]
+        public void StartShowsTheNewsTabWithTheManifestSectionsAndStories()
+        {
+            using var host = new HostSession();
+            host.WaitForScreen("Accept all");
+            host.Type("tap Accept all");
+            var screen = host.WaitForScreen("City council approves new cycle lanes");
+
+            Assert.Contains("Tabs: [News] Sections Bookmarks", screen);
+            foreach (var tab in new[] { "Top Stories", "Sport", "Premium", "Podcasts" }) Assert.Contains("» " + tab, screen);
+            Assert.Contains("LIVE Election count under way", screen);
+
+            using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
+            var sections = db.Table<Section>().ToList();
+            Assert.Equal(new[] { "news", "sport", "premium", "podcasts", "shop" }, sections.Where(s => s.ParentSectionName == null).OrderBy(s => s.Order).Select(s => s.Name));
+            Assert.Contains(sections, s => s.Name == "weather" && s.IsHidden && s.ParentSectionName == "news");
+
+            host.Type("sleep");
+            host.Type("resume");
+            Assert.DoesNotContain("[crash]", host.Log);
+        }
+
+        [Fact]
+        public void StartWithoutServerShowsTheLoadingErrorInsteadOfCrashing()
+        {
+            using var host = new HostSession(serverUrl: "http://127.0.0.1:9");
+            var screen = host.WaitForScreen("Error loading data");
+
+            Assert.Contains("Try again", screen);
+            Assert.DoesNotContain("[crash]", host.Log);
+        }
+    }
+}
