@@ -50,15 +50,19 @@ namespace SelraRa.Host
 
         public void Start()
         {
+            PluginHost.AppDataDirectory = Options.DataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".selrara", Options.PackageName);
+            Directory.CreateDirectory(PluginHost.AppDataDirectory);
             if (Options.ServerUrl == null)
             {
-                Server = new StandInServer.StandInServer();
+                // the server keeps its port from run to run, so the URLs the app saved still reach it
+                var portFile = Path.Combine(PluginHost.AppDataDirectory, "stand-in-server-port");
+                int.TryParse(File.Exists(portFile) ? File.ReadAllText(portFile) : "", out var port);
+                Server = new StandInServer.StandInServer(preferredPort: port);
                 ServerUrl = Server.BaseUrl;
+                File.WriteAllText(portFile, new Uri(ServerUrl).Port.ToString());
             }
             else ServerUrl = Options.ServerUrl;
 
-            PluginHost.AppDataDirectory = Options.DataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".selrara", Options.PackageName);
-            Directory.CreateDirectory(PluginHost.AppDataDirectory);
             // Android's LocalApplicationData is the app's own files folder
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", PluginHost.AppDataDirectory);
             PluginHost.PackageName = Options.PackageName;

@@ -16,7 +16,7 @@ namespace SelraRa.Host
 
     public sealed class Commands
     {
-        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
+        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
 
         readonly AndroidDevice device;
 
@@ -46,6 +46,9 @@ namespace SelraRa.Host
                     break;
                 case "pull":
                     Pull();
+                    break;
+                case "swipe":
+                    Swipe(rest);
                     break;
                 case "back":
                     device.Settle();
@@ -143,6 +146,29 @@ namespace SelraRa.Host
                     .FirstOrDefault(v => v.IsVisible && Shown(v)) ?? throw new CommandException("nothing on screen can be pulled to refresh");
                 refresh.IsRefreshing = true;
             });
+        }
+
+        /// <summary>A swipe across the cards on screen: left shows the next, right the previous.</summary>
+        void Swipe(string direction)
+        {
+            var step = direction.Equals("left", StringComparison.OrdinalIgnoreCase) ? 1 : direction.Equals("right", StringComparison.OrdinalIgnoreCase) ? -1 : 0;
+            if (step == 0) throw new CommandException("swipe needs left or right");
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var shown = Screen.Read(device.App).Select(i => i.Element).Where(e => e != null).ToList();
+                var cards = shown.SelectMany(e => Ancestors(e)).OfType<PanCardView.CardsView>().LastOrDefault()
+                    ?? throw new CommandException("nothing on screen can be swiped");
+                var count = cards.ItemsSource?.Cast<object>().Count() ?? 0;
+                var index = cards.SelectedIndex + step;
+                if (index < 0 || index >= count) throw new CommandException("nothing more to swipe to");
+                cards.SelectedIndex = index;
+            });
+        }
+
+        static System.Collections.Generic.IEnumerable<Element> Ancestors(Element e)
+        {
+            for (; e != null; e = e.Parent) yield return e;
         }
 
         static System.Collections.Generic.IEnumerable<Element> Descendants(Element e)

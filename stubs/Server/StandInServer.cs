@@ -27,13 +27,22 @@ namespace SelraRa.StandInServer
 
         public string BaseUrl { get; }
 
-        public StandInServer(string dataFolder = null)
+        /// <param name="preferredPort">The port to listen on if it is free (so saved URLs stay valid); else any free one.</param>
+        public StandInServer(string dataFolder = null, int preferredPort = 0)
         {
             this.dataFolder = dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data");
-            var port = FreePort();
-            BaseUrl = $"http://127.0.0.1:{port}";
-            listener.Prefixes.Add(BaseUrl + "/");
-            listener.Start();
+            foreach (var port in new[] { preferredPort, FreePort(), FreePort() }.Where(p => p > 0))
+            {
+                try
+                {
+                    listener.Prefixes.Clear();
+                    listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                    listener.Start();
+                    BaseUrl = $"http://127.0.0.1:{port}";
+                    break;
+                }
+                catch (HttpListenerException) { }
+            }
             Task.Run(Serve);
         }
 

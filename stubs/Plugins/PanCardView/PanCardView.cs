@@ -66,8 +66,8 @@ namespace PanCardView
                 ItemDisappearingCommand?.Execute(null);
             }
             SelectedItem = item;
-            ItemAppearing?.Invoke(this, new ItemAppearingEventArgs(index, item));
             CurrentView = view;
+            ItemAppearing?.Invoke(this, new ItemAppearingEventArgs(index, item));
             if (ItemAppearingCommand?.CanExecute(item) == true) ItemAppearingCommand.Execute(item);
             ItemAppeared?.Invoke(this, new ItemAppearedEventArgs(index, item));
         }

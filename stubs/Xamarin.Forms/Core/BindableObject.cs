@@ -121,7 +121,9 @@ namespace Xamarin.Forms
             public Source Source;
             public BindingExpression Binding;
             public string DynamicKey;
-            public Stack<(object value, Source source)> Saved;
+            public List<(object owner, object value)> TriggerValues;
+            public object BaseValue;
+            public Source BaseSource;
         }
 
         readonly Dictionary<BindableProperty, Slot> slots = new Dictionary<BindableProperty, Slot>();
@@ -192,16 +194,14 @@ namespace Xamarin.Forms
             if (changed) OnPropertyChanging(property.PropertyName);
             slot.Value = value;
             if (source != Source.Trigger) slot.Source = source;
-            if (changed)
-            {
-                RaiseChanged(property, old, value);
-                if (fromUser && slot.Binding != null && source != Source.Binding) slot.Binding.PushBack(value);
-            }
+            if (changed) RaiseChanged(property, old, value, fromUser && source != Source.Binding ? slot.Binding : null);
         }
 
-        void RaiseChanged(BindableProperty property, object old, object value)
+        /// <summary>As Forms does: PropertyChanged first (a two-way binding updates its source then), the property's own callback after.</summary>
+        void RaiseChanged(BindableProperty property, object old, object value, BindingExpression pushBack = null)
         {
             OnPropertyChanged(property.PropertyName);
+            pushBack?.PushBack(value);
             property.PropertyChanged?.Invoke(this, old, value);
         }
 
@@ -230,21 +230,32 @@ namespace Xamarin.Forms
 
         internal IEnumerable<KeyValuePair<BindableProperty, Slot>> Slots => slots;
 
-        /// <summary>Sets a value that a trigger or style puts over the current one, keeping the current one to restore.</summary>
-        internal void PushTriggerValue(BindableProperty property, object value)
+        /// <summary>Puts a trigger's value over the property's own value, which comes back when the trigger ends.</summary>
+        internal void PushTriggerValue(BindableProperty property, object owner, object value)
         {
             var slot = GetSlot(property, true);
-            (slot.Saved ??= new Stack<(object, Source)>()).Push((slot.Value, slot.Source));
-            SetValueCore(property, value, Source.Trigger, false);
+            if (slot.TriggerValues == null || slot.TriggerValues.Count == 0)
+            {
+                slot.TriggerValues ??= new List<(object, object)>();
+                slot.BaseValue = slot.Value;
+                slot.BaseSource = slot.Source;
+            }
+            slot.TriggerValues.RemoveAll(t => t.owner == owner);
+            slot.TriggerValues.Add((owner, TypeConversion.ConvertTo(value, property.ReturnType)));
+            SetValueCore(property, slot.TriggerValues[slot.TriggerValues.Count - 1].value, Source.Trigger, false);
         }
 
-        internal void PopTriggerValue(BindableProperty property)
+        internal void PopTriggerValue(BindableProperty property, object owner)
         {
             var slot = GetSlot(property, false);
-            if (slot?.Saved == null || slot.Saved.Count == 0) return;
-            var (value, source) = slot.Saved.Pop();
-            SetValueCore(property, value, Source.Trigger, false);
-            slot.Source = source;
+            if (slot?.TriggerValues == null || slot.TriggerValues.RemoveAll(t => t.owner == owner) == 0) return;
+            if (slot.TriggerValues.Count > 0)
+            {
+                SetValueCore(property, slot.TriggerValues[slot.TriggerValues.Count - 1].value, Source.Trigger, false);
+                return;
+            }
+            SetValueCore(property, slot.BaseValue, Source.Trigger, false);
+            slot.Source = slot.BaseSource;
         }
 
         internal void SetStyleValue(BindableProperty property, object value)

@@ -433,15 +433,12 @@ namespace Xamarin.Forms
 
         internal void ApplyTrigger(BindableObject target)
         {
-            if (Property == null) return;
-            var value = Value;
-            if (value is BindingBase) return;
-            target.PushTriggerValue(Property, value);
+            if (Property != null && !(Value is BindingBase)) target.PushTriggerValue(Property, this, Value);
         }
 
         internal void UnapplyTrigger(BindableObject target)
         {
-            if (Property != null && !(Value is BindingBase)) target.PopTriggerValue(Property);
+            if (Property != null && !(Value is BindingBase)) target.PopTriggerValue(Property, this);
         }
     }
 
