@@ -134,8 +134,11 @@ namespace SelraRa.Host
                     return;
                 case Image image:
                     var file = ImageName(image.Source);
-                    if (file != null && file != "ImagePlaceholder" && TapTarget(image) != null)
-                        items.Add(Item(depth, "» (" + file + ")", file, element, TapOf(image)));
+                    if (file != null && file != "ImagePlaceholder")
+                    {
+                        var tapImage = TapOf(image);
+                        items.Add(Item(depth, (tapImage != null ? "» (" : "(") + file + ")", file, element, tapImage));
+                    }
                     return;
                 case WebView web:
                     ReadWebView(web, depth, items);
@@ -150,7 +153,8 @@ namespace SelraRa.Host
                     {
                         var start = items.Count;
                         ReadElement(view, depth + 1, items);
-                        for (int i = start; i < items.Count; i++) if (items[i].Tap == null && items[i].Text != null) { var row = item; items[i].Tap = () => list.SendItemTapped(row); }
+                        var row = item;
+                        MakeTappable(items, start, () => list.SendItemTapped(row));
                     }
                     if (list.Footer is Element footer) ReadElement(footer, depth + 1, items);
                     return;
@@ -172,7 +176,7 @@ namespace SelraRa.Host
                     {
                         var start = items.Count;
                         ReadElement(expander.Header, depth + 1, items);
-                        for (int i = start; i < items.Count; i++) if (items[i].Tap == null && items[i].Text != null) items[i].Tap = expander.SendHeaderTapped;
+                        MakeTappable(items, start, expander.SendHeaderTapped);
                     }
                     if (expander.IsExpanded && expander.Content != null) ReadElement(expander.Content, depth + 1, items);
                     return;
@@ -197,6 +201,16 @@ namespace SelraRa.Host
                 case Label _: return new Element[0];
                 default: return element.LogicalChildren.Where(c => !(c is GestureRecognizer) && !(c is ImageSource) && !(c is FormattedString) && !(c is Cell));
             }
+        }
+
+        static void MakeTappable(List<ScreenItem> items, int start, Action tap)
+        {
+            for (int i = start; i < items.Count; i++)
+                if (items[i].Tap == null && items[i].Text != null && !items[i].Text.StartsWith("=="))
+                {
+                    items[i].Tap = tap;
+                    items[i].Text = "» " + items[i].Text;
+                }
         }
 
         static ScreenItem Item(int depth, string text, string name, Element element, Action tap) => new ScreenItem { Depth = depth, Text = text, Name = name, Element = element, Tap = tap };

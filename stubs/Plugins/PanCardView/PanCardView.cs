@@ -55,8 +55,8 @@ namespace PanCardView
         void ShowSelected()
         {
             var items = RealiseItems();
-            if (items.Count == 0) { CurrentView = null; return; }
-            var index = SelectedIndex < 0 ? 0 : Math.Min(SelectedIndex, items.Count - 1);
+            if (items.Count == 0 || SelectedIndex < 0) { CurrentView = null; return; }
+            var index = Math.Min(SelectedIndex, items.Count - 1);
             var (item, view) = items[index];
             if (CurrentView == view) return;
             var old = CurrentView;

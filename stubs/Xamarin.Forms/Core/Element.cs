@@ -61,7 +61,7 @@ namespace Xamarin.Forms
         public IEnumerable<Element> LogicalChildren => InternalChildren.ToList();
 
         /// <summary>The stand-in's walk of the tree: every element below this one that is its logical child.</summary>
-        internal IEnumerable<Element> Descendants()
+        public IEnumerable<Element> Descendants()
         {
             foreach (var child in InternalChildren.ToList())
             {
