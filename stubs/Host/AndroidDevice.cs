@@ -106,6 +106,7 @@ namespace SelraRa.Host
         {
             Ui.Invoke(() =>
             {
+                Screen.Read(App); // lists show their rows only once they are drawn
                 foreach (var root in Screen.VisibleRoots(App)) Xamarin.Forms.Platform.Android.Platform.Sync(Activity, root);
             });
         }
@@ -113,9 +114,9 @@ namespace SelraRa.Host
         /// <summary>Lets the app run until it is quiet, then gives new elements their renderers.</summary>
         public void Settle(double maxSeconds = 10)
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 2; i++)
             {
-                Ui.Settle(TimeSpan.FromMilliseconds(300), TimeSpan.FromSeconds(maxSeconds));
+                Ui.Settle(TimeSpan.FromMilliseconds(200), TimeSpan.FromSeconds(maxSeconds));
                 SyncRenderers();
             }
         }

@@ -16,7 +16,7 @@ namespace SelraRa.Host
 
     public sealed class Commands
     {
-        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
+        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | scroll | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
 
         readonly AndroidDevice device;
 
@@ -49,6 +49,9 @@ namespace SelraRa.Host
                     break;
                 case "swipe":
                     Swipe(rest);
+                    break;
+                case "scroll":
+                    Scroll();
                     break;
                 case "back":
                     device.Settle();
@@ -90,6 +93,25 @@ namespace SelraRa.Host
 
         static bool Same(string a, string b) => a != null && b != null && string.Equals(a.Trim(), b.Trim(), StringComparison.OrdinalIgnoreCase);
 
+        /// <summary>What a person looking for <paramref name="what"/> finds, waiting a little for the screen to show it.</summary>
+        void OnScreen(string what, int n, Func<ScreenItem, bool> filter, Action<ScreenItem> act)
+        {
+            var until = DateTime.UtcNow.AddSeconds(5);
+            while (true)
+            {
+                device.Settle();
+                try
+                {
+                    device.Ui.Invoke(() => act(Find(what, n, filter)));
+                    return;
+                }
+                catch (CommandException) when (DateTime.UtcNow < until)
+                {
+                    Thread.Sleep(200);
+                }
+            }
+        }
+
         ScreenItem Find(string what, int n, Func<ScreenItem, bool> filter)
         {
             var items = Screen.Read(device.App).Where(filter).ToList();
@@ -103,12 +125,7 @@ namespace SelraRa.Host
         {
             var (what, n) = Split(rest);
             if (what.Length == 0) throw new CommandException("tap needs a text or name");
-            device.Settle();
-            device.Ui.Invoke(() =>
-            {
-                var item = Find(what, n, i => i.Tap != null);
-                item.Tap();
-            });
+            OnScreen(what, n, i => i.Tap != null, item => item.Tap());
         }
 
         void Type(string rest)
@@ -116,12 +133,7 @@ namespace SelraRa.Host
             var space = rest.IndexOf(' ');
             if (space < 0) throw new CommandException("type needs a name or placeholder and a text");
             var (what, text) = (rest.Substring(0, space), rest.Substring(space + 1));
-            device.Settle();
-            device.Ui.Invoke(() =>
-            {
-                var item = Find(what, 1, i => i.Element is Entry);
-                ((Entry)item.Element).Text = text;
-            });
+            OnScreen(what, 1, i => i.Element is Entry, item => ((Entry)item.Element).Text = text);
         }
 
         void Slide(string rest)
@@ -129,12 +141,7 @@ namespace SelraRa.Host
             var space = rest.LastIndexOf(' ');
             if (space < 0 || !double.TryParse(rest.Substring(space + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var value))
                 throw new CommandException("slide needs a name and a value");
-            device.Settle();
-            device.Ui.Invoke(() =>
-            {
-                var item = Find(rest.Substring(0, space), 1, i => i.Element is Slider);
-                ((Slider)item.Element).SendDrag(value);
-            });
+            OnScreen(rest.Substring(0, space), 1, i => i.Element is Slider, item => ((Slider)item.Element).SendDrag(value));
         }
 
         void Pull()
@@ -145,6 +152,19 @@ namespace SelraRa.Host
                 var refresh = Screen.VisibleRoots(device.App).SelectMany(r => new Element[] { r }.Concat(Descendants(r))).OfType<RefreshView>()
                     .FirstOrDefault(v => v.IsVisible && Shown(v)) ?? throw new CommandException("nothing on screen can be pulled to refresh");
                 refresh.IsRefreshing = true;
+            });
+        }
+
+        /// <summary>Scrolls the web page on screen down by a screenful (what reading a story does).</summary>
+        void Scroll()
+        {
+            device.Settle();
+            device.Ui.Invoke(() =>
+            {
+                var web = Screen.Read(device.App).Select(i => i.Element).OfType<WebView>().LastOrDefault() ?? throw new CommandException("nothing on screen scrolls");
+                var control = (Xamarin.Forms.Platform.Android.Platform.GetRenderer(web) as Xamarin.Forms.Platform.Android.WebViewRenderer)?.Control
+                    ?? throw new CommandException("the page is not shown yet");
+                control.ScrollTo(0, control.ScrollY + 800);
             });
         }
 

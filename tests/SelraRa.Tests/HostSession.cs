@@ -51,6 +51,18 @@ namespace SelraRa.Tests
             WaitForPrompt(1);
         }
 
+        /// <summary>A host whose first start is past the consent banner and shows the first section's stories.</summary>
+        public static HostSession Started(string arguments = "")
+        {
+            var host = new HostSession(arguments);
+            host.WaitForScreen("Accept all");
+            host.Type("tap Accept all");
+            host.WaitForScreen("City council approves new cycle lanes");
+            return host;
+        }
+
+        public int Requests(string path) { lock (Server.Requests) return Server.Requests.Count(r => r.EndsWith(" " + path)); }
+
         /// <summary>Everything the host printed so far.</summary>
         public string Log { get { lock (locker) return string.Join("\n", lines); } }
 

@@ -66,7 +66,13 @@ namespace Xamarin.Forms
         public event EventHandler ReloadRequested;
         public event EventHandler GoBackRequested;
 
-        public Task<string> EvaluateJavaScriptAsync(string script) => EvaluateJavaScriptRequested?.Invoke(script) ?? Task.FromResult<string>(null);
+        public async Task<string> EvaluateJavaScriptAsync(string script)
+        {
+            var result = EvaluateJavaScriptRequested == null ? null : await EvaluateJavaScriptRequested(script);
+            // as Android answers: "null" for nothing, and a string result wrapped in quotes
+            if (result == "null") return null;
+            return result?.Trim('"');
+        }
         public void Eval(string script) => EvaluateJavaScriptAsync(script);
         public void Reload() => ReloadRequested?.Invoke(this, EventArgs.Empty);
         public void GoBack() => GoBackRequested?.Invoke(this, EventArgs.Empty);
