@@ -21,9 +21,11 @@ namespace SelraRa.Tests
             try
             {
                 // the first load downloads the feeds; the second builds the rows from what was saved
+                fixture.Device.Settle();
                 var view = fixture.Device.Ui.Invoke(() => new NewsSectionView { SectionName = "news" });
                 fixture.Device.Ui.Invoke(() => NewsSectionView.ReloadedSections.Clear());
                 Wait(fixture.Device.Ui.Invoke(() => view.LoadData(null, true)));
+                fixture.Device.Settle();
                 Wait(fixture.Device.Ui.Invoke(() => view.LoadData(null, true)));
                 return fixture.Device.Ui.Invoke(() => view.Rows.Select(r => r.Type).ToArray());
             }
