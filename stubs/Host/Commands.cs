@@ -116,7 +116,8 @@ namespace SelraRa.Host
         {
             var items = Screen.Read(device.App).Where(filter).ToList();
             var exact = items.Where(i => Same(i.Name, what) || Same(i.Target as string, what)).ToList();
-            var matches = exact.Count > 0 ? exact : items.Where(i => i.Text != null && i.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+            var matches = exact.Count > 0 ? exact : items.Where(i => i.Text != null && i.Text.IndexOf(what, StringComparison.OrdinalIgnoreCase) >= 0
+                || i.Name != null && i.Name.StartsWith(what, StringComparison.OrdinalIgnoreCase)).ToList();
             if (matches.Count < n) throw new CommandException($"nothing on screen matches \"{what}\"" + (n > 1 ? $" {n} times" : ""));
             return matches[n - 1];
         }
@@ -130,10 +131,23 @@ namespace SelraRa.Host
 
         void Type(string rest)
         {
-            var space = rest.IndexOf(' ');
-            if (space < 0) throw new CommandException("type needs a name or placeholder and a text");
-            var (what, text) = (rest.Substring(0, space), rest.Substring(space + 1));
-            OnScreen(what, 1, i => i.Element is Entry, item => ((Entry)item.Element).Text = text);
+            var words = rest.Split(' ');
+            if (words.Length < 2) throw new CommandException("type needs a name or placeholder and a text");
+            // the name may have spaces: the longest start of the line that names an entry on screen is the name
+            device.Settle();
+            for (int k = words.Length - 1; k > 1; k--)
+            {
+                var name = string.Join(" ", words.Take(k));
+                var found = device.Ui.Invoke(() => Screen.Read(device.App).Any(i => i.Element is Entry && (Same(i.Name, name) || Same(i.Target as string, name))));
+                if (found)
+                {
+                    var value = string.Join(" ", words.Skip(k));
+                    OnScreen(name, 1, i => i.Element is Entry, item => ((Entry)item.Element).Text = value);
+                    return;
+                }
+            }
+            var text = string.Join(" ", words.Skip(1));
+            OnScreen(words[0], 1, i => i.Element is Entry, item => ((Entry)item.Element).Text = text);
         }
 
         void Slide(string rest)

@@ -117,7 +117,9 @@ namespace SelraRa.Host
                     return;
                 case Entry entry:
                     text = $"[Entry{(name == null ? "" : " #" + name)}] {(entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? new string('*', entry.Text.Length) : entry.Text)}{(string.IsNullOrEmpty(entry.Text) ? "(" + entry.Placeholder + ")" : "")}";
-                    items.Add(new ScreenItem { Depth = depth, Text = text, Name = name ?? entry.Placeholder, Element = entry });
+                    // an entry with no name or placeholder is known by the label above it
+                    var caption = items.LastOrDefault(i => i.Target is string)?.Target as string;
+                    items.Add(new ScreenItem { Depth = depth, Text = text, Name = name ?? (string.IsNullOrEmpty(entry.Placeholder) ? caption : entry.Placeholder), Element = entry });
                     return;
                 case Switch toggle:
                     text = "[Switch " + (toggle.IsToggled ? "on" : "off") + "]";

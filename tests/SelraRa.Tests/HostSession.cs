@@ -52,9 +52,9 @@ namespace SelraRa.Tests
         }
 
         /// <summary>A host whose first start is past the consent banner and shows the first section's stories.</summary>
-        public static HostSession Started(string arguments = "")
+        public static HostSession Started(string arguments = "", string serverUrl = null)
         {
-            var host = new HostSession(arguments);
+            var host = new HostSession(arguments, serverUrl: serverUrl);
             host.WaitForScreen("Accept all");
             host.Type("tap Accept all");
             host.WaitForScreen("City council approves new cycle lanes");

@@ -33,6 +33,7 @@ namespace Xamarin.Forms.Xaml
         static readonly string[] Ignored = { "http://xamarin.com/schemas/2014/forms/design", "http://schemas.openxmlformats.org/markup-compatibility/2006", "http://www.w3.org/2000/xmlns/" };
 
         readonly object root;
+        XamlLoader outer;
         readonly List<Action> afterLoad = new List<Action>();
         readonly Stack<ResourceDictionary> resourceScopes = new Stack<ResourceDictionary>();
         INameScope scope = new NameScope();
@@ -153,7 +154,7 @@ namespace Xamarin.Forms.Xaml
                 if (content != null)
                     template.LoadTemplate = () =>
                     {
-                        var loader = new XamlLoader(root);
+                        var loader = new XamlLoader(root) { outer = this };
                         foreach (var r in outerScopes) loader.resourceScopes.Push(r);
                         var made = loader.Create(content);
                         if (made is BindableObject mb) NameScope.SetNameScope(mb, loader.scope);
@@ -505,11 +506,18 @@ namespace Xamarin.Forms.Xaml
             public string Key;
         }
 
+        /// <summary>x:Reference: the name in this file's scope, else in the scope of the file a template came from.</summary>
         sealed class ReferenceSource : IDeferredSource
         {
-            public INameScope Scope;
+            public XamlLoader Loader;
             public string Name;
-            public object Resolve(BindableObject target) => Scope.FindByName(Name);
+
+            public object Resolve(BindableObject target)
+            {
+                for (var loader = Loader; loader != null; loader = loader.outer)
+                    if (loader.scope.FindByName(Name) is object found) return found;
+                return null;
+            }
         }
 
         object EvaluateMarkup(string text, XElement context, object target, BindableProperty property)
@@ -598,7 +606,7 @@ namespace Xamarin.Forms.Xaml
                     case "Reference":
                         {
                             var name = (string)Arg("Name", 0);
-                            return new ReferenceSource { Scope = scope, Name = name };
+                            return new ReferenceSource { Loader = this, Name = name };
                         }
                 }
                 throw new XamlParseException("Unknown markup extension x:" + local);
