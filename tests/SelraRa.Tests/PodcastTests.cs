@@ -1,0 +1,150 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using MediaManager;
+using MediaManager.Library;
+using SelraRa.Services.Podcasts;
+using SelraRa.ViewModels.Podcasts;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SelraRa.Tests
+{
+    /// <summary>Part 6: podcasts from the host: the podcast page, playing, the mini and full players, the saved item.</summary>
+    public class PodcastTests
+    {
+        [Fact]
+        public void PodcastPageListsTheTracksAndAPremiumPodcastNeedsASubscription()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap Podcasts");
+            host.Type("tap The Daily Brief");
+            var screen = host.WaitForScreen("Storm season");
+            Assert.Contains("The Newsroom · 20:00", screen);
+            Assert.Contains("The cycle lanes debate", screen);
+
+            host.Type("back");
+            host.Type("tap Money Matters");
+            Assert.Contains("This is exclusive subscriber content.", host.WaitForScreen("PodcastPage: Money Matters"));
+        }
+
+        [Fact]
+        public void PlayingATrackShowsItPlayingAndTheMiniPlayerPausesIt()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap Podcasts");
+            host.Type("tap The Daily Brief");
+            host.Type("tap Election special");
+            var screen = host.WaitForScreen("#Pulse1");
+            Assert.Contains("» (MediaPause)", screen);
+
+            host.Type("tap MediaPause");
+            screen = host.Screen();
+            Assert.DoesNotContain("#Pulse1", screen);
+            Assert.DoesNotContain("(MediaPause)", screen);
+        }
+
+        [Fact]
+        public void TheFullPlayerSeeksStepsChangesSpeedAndSharesTheFeed()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap Podcasts");
+            host.Type("tap The Daily Brief");
+            host.Type("tap The cycle lanes debate");
+            host.WaitForScreen("#Pulse1");
+            host.Type("tap MediaPause");
+            host.Type("tap ArrowUp2");
+            Assert.Contains("PodcastFullPlayerView", host.Screen());
+
+            host.Type("slide PositionSlider 50");
+            var screen = host.Screen();
+            Assert.Contains("10:35", screen);
+            Assert.Contains("-10:35", screen);
+            host.Type("tap MediaStepForward");
+            Assert.Contains("10:50", host.Screen());
+
+            host.Type("tap 1x");
+            host.Type("tap 1.5x");
+            Assert.Contains("» 1.5x", host.Screen());
+
+            host.Type("tap Subscribe to this podcast");
+            Assert.Contains("[clipboard] " + host.Server.BaseUrl + "/podcasts/daily-brief.xml", host.Type("tap Copy"));
+            host.Type("tap CancelIcon");
+            host.Type("tap ArrowDown");
+            Assert.DoesNotContain("PodcastFullPlayerView", host.Screen());
+        }
+
+        [Fact]
+        public void ThePlayingItemAndItsPositionAreRestoredAtTheNextStart()
+        {
+            string data;
+            using (var host = HostSession.Started())
+            {
+                host.Type("tap Podcasts");
+                host.Type("tap The Daily Brief");
+                host.Type("tap Storm season");
+                host.WaitForScreen("#Pulse1");
+                host.Type("tap ArrowUp2");
+                host.Type("slide PositionSlider 20");
+                host.Type("tap MediaPause");
+                data = host.DataFolder;
+            }
+            using (var host = new HostSession(dataFolder: data))
+            {
+                var screen = host.WaitForScreen("Storm season");
+                Assert.Contains("» (MediaPlay)", screen);
+                host.Type("tap ArrowUp2");
+                Assert.Contains("03:42", host.Screen());
+            }
+        }
+    }
+
+    /// <summary>Part 6 rules: RSS parsing as PodcastService does it, and PodcastStatus's position and speed arithmetic.</summary>
+    [Collection("app")]
+    public class PodcastRulesTests
+    {
+        readonly AppFixture fixture;
+
+        public PodcastRulesTests(AppFixture fixture) { this.fixture = fixture; }
+
+        [Fact]
+        public void RssTracksComeFromTheFeedAndAFeedWithoutAudioFails()
+        {
+            using var server = new StandInServer.StandInServer(Path.Combine(AppContext.BaseDirectory, "Data"));
+            var service = DependencyService.Resolve<IPodcastService>();
+
+            var tracks = fixture.Device.Ui.Invoke(() => service.GetTracksFromRssFeed(server.BaseUrl + "/podcast.xml")).Result;
+            Assert.Equal(new[] { "ep-2", "ep-1" }, tracks.Select(t => t.Id));
+            Assert.Equal(("http://127.0.0.1/audio/ep2.mp3", "http://127.0.0.1/img/ep2-large.jpg", "http://127.0.0.1/img/ep2-t500x500.jpg"),
+                (tracks[0].AudioUrl, tracks[0].ImageUrlThumb, tracks[0].ImageUrl));
+            Assert.Null(tracks[1].ImageUrl);
+
+            Assert.Null(fixture.Device.Ui.Invoke(() => service.GetTracksFromRssFeed("http://127.0.0.1:9/feed.xml")).Result);
+            Assert.Throws<NullReferenceException>(() => fixture.Device.Ui.Invoke(() => service.GetTracksFromRssFeed(server.BaseUrl + "/podcast-no-enclosure.xml")).GetAwaiter().GetResult());
+        }
+
+        [Fact]
+        public void PositionTextsFollowTheSeekAndSpeedFollowsTheActionSheet()
+        {
+            var status = PodcastStatus.Current;
+            fixture.Device.Ui.Invoke(() =>
+            {
+                status.Init();
+                return status.Play(new MediaItem { Id = "db-001", MediaUri = fixture.Device.ServerUrl + "/audio/db-001.mp3", DisplayTitle = "The cycle lanes debate" }, null);
+            }).GetAwaiter().GetResult();
+            fixture.Device.Ui.Invoke(() => CrossMediaManager.Current.Pause()).Wait();
+
+            fixture.Device.Ui.Invoke(() => status.ChangePosition(25)).Wait();
+            fixture.Device.Ui.Invoke(() => status.RefreshMediaPosition(this, null));
+            Assert.Equal(("05:17", "-15:52", 25.0), (status.CurrentPosition, status.CurrentRemainingPosition, Math.Round(status.Progress)));
+
+            fixture.Device.Ui.Invoke(() => status.ChangeSpeed.Execute(null));
+            fixture.Device.Settle();
+            fixture.Device.Ui.Invoke(() => Page.Dialogs.Last().Choose("1.25x"));
+            fixture.Device.Settle();
+            Assert.Equal((1.25f, 1.25f), (status.Speed, CrossMediaManager.Current.Speed));
+            fixture.Device.Ui.Invoke(() => CrossMediaManager.Current.Stop()).Wait();
+        }
+    }
+}
