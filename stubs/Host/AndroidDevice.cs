@@ -45,8 +45,11 @@ namespace SelraRa.Host
             {
                 Crashes.Add(e.ToString());
                 PluginHost.Write("[crash] " + e.GetType().Name + ": " + e.Message);
+                Microsoft.AppCenter.Crashes.Crashes.RecordCrash(e, started);
             };
         }
+
+        readonly DateTimeOffset started = DateTimeOffset.Now;
 
         public void Start()
         {

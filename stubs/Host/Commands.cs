@@ -16,7 +16,7 @@ namespace SelraRa.Host
 
     public sealed class Commands
     {
-        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | scroll | pull | back | link <url> | sleep | resume | offline | online | wait <seconds> | quit";
+        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | scroll | pull | back | link <url> | sleep | resume | offline | online | notifications on|off | wait <seconds> | quit";
 
         readonly AndroidDevice device;
 
@@ -70,6 +70,10 @@ namespace SelraRa.Host
                 case "offline":
                 case "online":
                     device.Ui.Invoke(() => Xamarin.Essentials.Connectivity.SetOnline(verb == "online"));
+                    break;
+                case "notifications":
+                    // the system settings' switch for the app's notifications
+                    AndroidX.Core.App.NotificationManagerCompat.NotificationsEnabled = !rest.Equals("off", StringComparison.OrdinalIgnoreCase);
                     break;
                 case "wait":
                     if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) throw new CommandException("wait needs a number of seconds");

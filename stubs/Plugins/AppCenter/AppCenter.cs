@@ -11,7 +11,11 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static void Start(string appSecret, params Type[] services) => PluginHost.Write("[appcenter] started " + string.Join(", ", services.Select(s => s.Name)));
+        public static void Start(string appSecret, params Type[] services)
+        {
+            Microsoft.AppCenter.Crashes.Crashes.StartSession();
+            PluginHost.Write("[appcenter] started " + string.Join(", ", services.Select(s => s.Name)));
+        }
     }
 }
 
@@ -43,8 +47,18 @@ namespace Microsoft.AppCenter.Crashes
 
     public static class Crashes
     {
-        /// <summary>The crash file the host writes when the app dies (one line each: id, start, error time; then the stack trace).</summary>
+        /// <summary>The crash of the last session (one line each: id, start, error time; then the stack trace).</summary>
         static string CrashFile => Path.Combine(PluginHost.AppDataDirectory, "last-session-crash.txt");
+
+        /// <summary>A crash of this session, reported by the next one.</summary>
+        static string CurrentCrashFile => Path.Combine(PluginHost.AppDataDirectory, "session-crash.txt");
+
+        /// <summary>What the SDK does when it starts: the crash the previous session recorded becomes the last session's.</summary>
+        internal static void StartSession()
+        {
+            if (File.Exists(CrashFile)) File.Delete(CrashFile);
+            if (File.Exists(CurrentCrashFile)) File.Move(CurrentCrashFile, CrashFile);
+        }
 
         public static void TrackError(Exception exception, IDictionary<string, string> properties = null, params ErrorAttachmentLog[] attachments) =>
             PluginHost.Write("[crashes] " + exception.GetType().Name + ": " + exception.Message);
@@ -68,10 +82,7 @@ namespace Microsoft.AppCenter.Crashes
         public static void RecordCrash(Exception exception, DateTimeOffset appStartTime)
         {
             Directory.CreateDirectory(PluginHost.AppDataDirectory);
-            File.WriteAllText(CrashFile, string.Join("\n", Guid.NewGuid().ToString(), appStartTime.ToString("o"), DateTimeOffset.Now.ToString("o"), exception.ToString()));
+            File.WriteAllText(CurrentCrashFile, string.Join("\n", Guid.NewGuid().ToString(), appStartTime.ToString("o"), DateTimeOffset.Now.ToString("o"), exception.ToString()));
         }
-
-        /// <summary>The SDK sends a crash report once; the next start has none.</summary>
-        public static void ClearLastSessionCrash() { if (File.Exists(CrashFile)) File.Delete(CrashFile); }
     }
 }

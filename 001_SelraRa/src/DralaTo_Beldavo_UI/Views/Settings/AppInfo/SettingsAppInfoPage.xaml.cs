@@ -20,6 +20,11 @@ namespace SelraRa.Views.Settings.AppInfo
             AddRow(layout, "App platform", nameof(SettingsAppInfoPageModel.AppPlatform));
             AddRow(layout, "App version", nameof(SettingsAppInfoPageModel.AppVersion));
 
+            layout.Children.Add(new Label { Text = "Test configuration", FontAttributes = FontAttributes.Bold });
+            var testConfigurationSwitch = new Switch { StyleId = "TestConfiguration" };
+            testConfigurationSwitch.SetBinding(Switch.IsToggledProperty, nameof(SettingsAppInfoPageModel.TestConfiguration));
+            layout.Children.Add(testConfigurationSwitch);
+
             var testSection = new StackLayout { Spacing = 8 };
             testSection.SetBinding(IsVisibleProperty, nameof(SettingsAppInfoPageModel.TestConfiguration));
 

@@ -25,7 +25,7 @@ namespace SelraRa.Views.Settings.AppInfo
             layout.Children.Add(CreateBoundLabel(nameof(SettingsAppInfoPageModel.TrackingConsentAskAgainInfo)));
             layout.Children.Add(CreateBoundLabel(nameof(SettingsAppInfoPageModel.AppLinksEnabled)));
 
-            var reloadManifestLabel = new Label();
+            var reloadManifestLabel = new Label { Text = "Reload manifest" };
             var reloadManifestTap = new TapGestureRecognizer();
             reloadManifestTap.SetBinding(TapGestureRecognizer.CommandProperty, nameof(SettingsAppInfoPageModel.ReloadManifestClicked));
             reloadManifestLabel.GestureRecognizers.Add(reloadManifestTap);

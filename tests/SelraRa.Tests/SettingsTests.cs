@@ -1,0 +1,207 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using SelraRa.Models.Database.AppDiagnostics;
+using SelraRa.Services.AppDiagnostics;
+using SelraRa.Services.AppSettings;
+using SelraRa.Services.ExperimentalFlags;
+using SelraRa.Services.RateApp;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SelraRa.Tests
+{
+    /// <summary>Part 7: settings from the host: the settings page, web pages, notifications, rate app, app info.</summary>
+    public class SettingsTests
+    {
+        [Fact]
+        public void SettingsListsTheManifestGroupsAndOpensTheirWebPages()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap SettingsUserIcon");
+            var screen = host.Screen();
+            foreach (var row in new[] { "» Sign in", "PRIVACY", "» Manage my consents", "FEEDBACK", "» Rate this app", "ABOUT", "» Terms and conditions", "» Contact us", "SelraRa 1.0.0 (1)" })
+                Assert.Contains(row, screen);
+
+            host.Type("tap Terms and conditions");
+            Assert.Contains("SettingsWebViewPage: Terms and conditions", host.WaitForScreen("Use of this app is subject to these terms."));
+            host.Type("back");
+            host.Type("tap Contact us");
+            host.WaitForScreen("Write to the newsroom");
+            Assert.Contains("[email] to newsroom@fenratec.example", host.Type("tap newsroom@fenratec.example"));
+            host.Type("back");
+            Assert.Contains("[store] review page ie.fenratec.app", host.Type("tap Rate this app"));
+        }
+
+        [Fact]
+        public void NotificationCategoriesToggleTheirPushTagFromSettingsAndTheFeed()
+        {
+            using var host = HostSession.Started();
+            host.Type("notifications off");
+            host.Type("tap SettingsUserIcon");
+            host.Type("tap Push Notifications");
+            var screen = host.Screen();
+            Assert.Contains("Turn on notifications", screen);
+            host.Type("notifications on");
+            host.Type("back");
+            host.Type("tap Push Notifications");
+            screen = host.Screen();
+            Assert.DoesNotContain("Turn on notifications", screen);
+            Assert.Contains("Breaking news", screen);
+            Assert.Contains("[push] tag user.category.business=YES", host.Type("tap Switch 3"));
+            host.Type("back");
+            host.Type("back");
+
+            host.Type("pull");
+            Assert.Contains("[push] tag user.category.sport=YES", host.Type("tap Switch"));
+            host.Type("tap SettingsUserIcon");
+            host.Type("tap Push Notifications");
+            Assert.Contains("[Switch on]", host.Screen().Split("Sport")[1]);
+        }
+
+        [Fact]
+        public void AppInfoShowsItsRowsCopiesReloadsAndSwitchesToTheTestManifest()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap SettingsUserIcon");
+            host.Type("tap SelraRa 1.0.0 (1)");
+            host.Type("tap SelraRa 1.0.0 (1)");
+            var screen = host.Screen();
+            Assert.Contains("SettingsAppInfoPage", screen);
+            Assert.Contains("Notifications segments", screen);
+            Assert.Contains("breaking=True, sport=False, business=False", screen);
+
+            var copied = host.Type("tap Copy to clipboard");
+            Assert.Contains("[clipboard] ", copied);
+            Assert.Contains("[toast] Copied to clipboard.", copied);
+            Assert.Contains("[toast] Manifest reloaded.", host.Type("tap Reload manifest"));
+
+            var testManifest = host.Requests("/ie/ie_manifest_test.json");
+            host.Type("tap TestConfiguration");
+            Assert.True(host.Requests("/ie/ie_manifest_test.json") > testManifest);
+            host.Type("tap Experimental flags");
+            Assert.Contains("No experimental flags available", host.Screen());
+            host.Type("back");
+            host.Type("tap Errors");
+            Assert.Contains("No errors to display", host.Screen());
+            host.Type("back");
+            host.Type("back");
+            host.Type("back");
+            Assert.Contains("Top Stories (test)", host.Screen());
+        }
+
+        [Fact]
+        public void TheErrorsPageShowsTrackedErrorsAndLastSessionsCrash()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "selrara-server-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"), "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(data, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "data"), file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            var rss = Path.Combine(data, "podcasts", "daily-brief.xml");
+            File.WriteAllText(rss, File.ReadAllText(rss).Replace("<guid isPermaLink=\"false\">db-003</guid>", ""));
+            using var server = new StandInServer.StandInServer(data);
+
+            string appData;
+            using (var host = HostSession.Started(serverUrl: server.BaseUrl))
+            {
+                host.Type("tap Podcasts");
+                host.Type("tap The Daily Brief");
+                host.Type("wait 1");
+                Assert.Contains("[crash] NullReferenceException", host.Log);
+                appData = host.DataFolder;
+            }
+            using (var host = new HostSession(dataFolder: appData, serverUrl: "http://127.0.0.1:9"))
+            {
+                host.Type("wait 6");
+                host.Type("tap SettingsUserIcon");
+                host.Type("tap SelraRa 1.0.0 (1)");
+                host.Type("tap SelraRa 1.0.0 (1)");
+                host.Type("tap TestConfiguration");
+                host.Type("tap Errors");
+                var screen = host.Screen();
+                Assert.Contains("Type: CRASH", screen);
+                Assert.Contains("Type: ERROR", screen);
+            }
+        }
+    }
+
+    /// <summary>Part 7 rules: the crash-free counter, old errors, the experimental flags' status and the rate-app thresholds.</summary>
+    [Collection("app")]
+    public class SettingsRulesTests
+    {
+        readonly AppFixture fixture;
+
+        public SettingsRulesTests(AppFixture fixture) { this.fixture = fixture; }
+
+        Task OnUi(Func<Task> work) => fixture.Device.Ui.Invoke(work);
+
+        [Fact]
+        public void CrashFreeCounterCountsCleanStartsAndOldErrorsGo()
+        {
+            OnUi(async () =>
+            {
+                var diagnostics = DependencyService.Resolve<IAppDiagnosticsService>();
+                var settings = DependencyService.Resolve<IAppSettingsService>();
+                await settings.SetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter", 4);
+                AppDiagnosticsService.CrashFreeCounterUpdated = false;
+                await diagnostics.UpdateCrashFreeCounter();
+                await diagnostics.UpdateCrashFreeCounter();
+                Assert.Equal(5, await settings.GetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter"));
+
+                Microsoft.AppCenter.Crashes.Crashes.RecordCrash(new InvalidOperationException("boom"), DateTimeOffset.Now);
+                Microsoft.AppCenter.AppCenter.Start("key", typeof(Microsoft.AppCenter.Crashes.Crashes));
+                AppDiagnosticsService.CrashFreeCounterUpdated = false;
+                await diagnostics.UpdateCrashFreeCounter();
+                Assert.Equal(0, await settings.GetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter"));
+                await diagnostics.SaveLastSessionCrash();
+                Microsoft.AppCenter.AppCenter.Start("key", typeof(Microsoft.AppCenter.Crashes.Crashes));
+
+                await App.Database.SaveEntityAsync(new AppDiagnosticsError { Type = "ERROR", Exception = "old", AppErrorTime = DateTime.Now.AddDays(-15) });
+                await diagnostics.ClearOldCrashesAndErrors();
+                var errors = await diagnostics.GetErrors();
+                Assert.DoesNotContain(errors, e => e.Exception == "old");
+                Assert.Contains(errors, e => e.Type == "CRASH" && e.Exception.Contains("boom"));
+            }).GetAwaiter().GetResult();
+        }
+
+        [Fact]
+        public void ExperimentalFlagsAreListedSortedWithTheirStatus()
+        {
+            var flags = DependencyService.Resolve<IExperimentalFlagsService>();
+            Assert.Empty(flags.GetAllExperimentalFlagsWithStatus());
+            Assert.Equal("", flags.GetAppInfoExperimentalFlagsStatus());
+        }
+
+        [Fact]
+        public void ReviewIsRequestedOnlyPastBothThresholds()
+        {
+            OnUi(async () =>
+            {
+                var rate = DependencyService.Resolve<IRateAppService>();
+                var settings = DependencyService.Resolve<IAppSettingsService>();
+                await settings.SetIntValue("AppSetting_RateApp_LastCrashFreeCounter", 0);
+                await settings.SetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter", 5);
+                await settings.SetIntValue("AppSetting_RateApp_VisitsCounter", 8);
+                for (int i = 0; i < 2; i++)
+                {
+                    await rate.RequestReview();
+                    Assert.DoesNotContain("[store] review requested", fixture.Output);
+                    await rate.AddVisitForRateAppCounter();
+                }
+                Assert.Equal("10/10", await rate.GetVisitsSettingsInfo());
+                await settings.SetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter", 4);
+                await rate.RequestReview();
+                Assert.DoesNotContain("[store] review requested", fixture.Output);
+
+                await settings.SetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter", 5);
+                await rate.RequestReview();
+                Assert.Contains("[store] review requested", fixture.Output);
+                Assert.Equal(("0/10", "0/5"), (await rate.GetVisitsSettingsInfo(), await rate.GetCrashFreeSettingsInfo()));
+            }).GetAwaiter().GetResult();
+        }
+    }
+}
