@@ -110,7 +110,7 @@ namespace SelraRa.StandInServer
                     response.Close();
                     return;
                 }
-                WriteText(response, type, File.ReadAllText(file).Replace("{{base}}", BaseUrl));
+                WriteText(response, type, File.ReadAllText(file).Replace("{{base}}", BaseUrl).Replace("{{user-agent}}", request.UserAgent));
             }
             catch (Exception e)
             {

@@ -95,7 +95,7 @@ namespace SelraRa.Tests
                 var screen = host.WaitForScreen("Storm season");
                 Assert.Contains("» (MediaPlay)", screen);
                 host.Type("tap ArrowUp2");
-                Assert.Contains("03:42", host.Screen());
+                host.WaitForScreen("03:4"); // 20% of 18:30, and the second or so it played before the pause
             }
         }
     }
