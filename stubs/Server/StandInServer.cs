@@ -110,7 +110,10 @@ namespace SelraRa.StandInServer
                     response.Close();
                     return;
                 }
-                WriteText(response, type, File.ReadAllText(file).Replace("{{base}}", BaseUrl).Replace("{{user-agent}}", request.UserAgent));
+                var text = File.ReadAllText(file);
+                // every story page ends with what its web view was handed: consent, Permutive data and user agent
+                if (story.Success) text = text.Replace("</body>", File.ReadAllText(Path.Combine(dataFolder, "stories", "reader.html")) + "</body>");
+                WriteText(response, type, text.Replace("{{base}}", BaseUrl).Replace("{{user-agent}}", request.UserAgent));
             }
             catch (Exception e)
             {
