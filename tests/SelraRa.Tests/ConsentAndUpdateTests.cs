@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -107,12 +108,11 @@ namespace SelraRa.Tests
             host.Type("push Breaking;Bridge closed after crash;https://www.fenratec.example/news/bridge-closed-arid-1002.html");
 
             using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
-            NewsItem saved = null;
-            for (int i = 0; i < 20 && saved == null; i++, Thread.Sleep(250))
-                saved = db.Table<NewsItem>().FirstOrDefault(n => n.SectionName == "notifications");
-            Assert.Equal("Bridge closed after crash", saved.Headline);
-            Assert.Equal("https://www.fenratec.example/news/bridge-closed-arid-1002.html?type=app", saved.AmpUrl);
-            Assert.Equal("https://www.fenratec.example/news/bridge-closed-arid-1002.html", saved.ShareUrl);
+            // plain SQL: sqlite-net's table mappings are shared by the whole process, and the in-process app creates its tables by them
+            List<string> saved = null;
+            for (int i = 0; i < 20 && !(saved?.Count > 0); i++, Thread.Sleep(250))
+                saved = db.QueryScalars<string>("select Headline || ' ' || AmpUrl || ' ' || ShareUrl from NewsItem where SectionName = 'notifications'");
+            Assert.Equal("Bridge closed after crash https://www.fenratec.example/news/bridge-closed-arid-1002.html?type=app https://www.fenratec.example/news/bridge-closed-arid-1002.html", Assert.Single(saved));
         }
     }
 

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Threading;
-using SelraRa.Models.Database.Settings;
 using SQLite;
 using Xunit;
 
@@ -78,7 +77,7 @@ namespace SelraRa.Tests
             Assert.Contains("[launcher] open https://www.fenratec.example/sport/", host.Type("tap Sport"));
 
             using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
-            Assert.Equal(2, db.Table<AppSetting>().First(s => s.Name == "AppSetting_RateApp_VisitsCounter").ValueInt);
+            Assert.Equal(2, db.ExecuteScalar<int>("select ValueInt from AppSetting where Name = 'AppSetting_RateApp_VisitsCounter'"));
         }
 
         [Fact]

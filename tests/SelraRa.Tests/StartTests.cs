@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using SelraRa.Models.Database.Sections;
 using SQLite;
 using Xunit;
 
@@ -22,9 +21,8 @@ namespace SelraRa.Tests
             Assert.Contains("LIVE Election count under way", screen);
 
             using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
-            var sections = db.Table<Section>().ToList();
-            Assert.Equal(new[] { "news", "sport", "premium", "podcasts", "shop" }, sections.Where(s => s.ParentSectionName == null).OrderBy(s => s.Order).Select(s => s.Name));
-            Assert.Contains(sections, s => s.Name == "weather" && s.IsHidden && s.ParentSectionName == "news");
+            Assert.Equal(new[] { "news", "sport", "premium", "podcasts", "shop" }, db.QueryScalars<string>("select Name from Section where ParentSectionName is null order by [Order]"));
+            Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from Section where Name = 'weather' and IsHidden and ParentSectionName = 'news'"));
 
             host.Type("sleep");
             host.Type("resume");
