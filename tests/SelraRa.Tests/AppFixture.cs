@@ -19,7 +19,7 @@ namespace SelraRa.Tests
             Device = new AndroidDevice(new DeviceOptions { DataFolder = Path.Combine(Path.GetTempPath(), "selrara-test-" + Guid.NewGuid().ToString("N")) });
             Device.Start();
             // the first start has loaded the manifest once its subscription settings are in force
-            for (int i = 0; i < 600 && SelraRa.Services.Subscriptions.SubscriptionService.SubscriptionVisits == 0; i++) System.Threading.Thread.Sleep(200);
+            for (int i = 0; i < 100 && SelraRa.Services.Subscriptions.SubscriptionService.SubscriptionVisits == 0; i++) System.Threading.Thread.Sleep(200);
             Device.Settle();
         }
 
