@@ -204,7 +204,12 @@ namespace Xamarin.Forms
             }
         }
 
-        public INavigation Navigation
+        NavigationProxy navigation;
+
+        /// <summary>As in Forms: one object from the element's making, which goes to the stack the element stands in when it is used.</summary>
+        public INavigation Navigation => navigation ??= new NavigationProxy(this);
+
+        internal INavigation CurrentNavigation
         {
             get
             {

@@ -26,6 +26,28 @@ namespace Xamarin.Forms
         void RemovePage(Page page);
     }
 
+    sealed class NavigationProxy : INavigation
+    {
+        readonly NavigableElement owner;
+        public NavigationProxy(NavigableElement owner) { this.owner = owner; }
+
+        INavigation Inner => owner.CurrentNavigation;
+        public IReadOnlyList<Page> NavigationStack => Inner.NavigationStack;
+        public IReadOnlyList<Page> ModalStack => Inner.ModalStack;
+        public Task PushAsync(Page page) => Inner.PushAsync(page);
+        public Task PushAsync(Page page, bool animated) => Inner.PushAsync(page, animated);
+        public Task<Page> PopAsync() => Inner.PopAsync();
+        public Task<Page> PopAsync(bool animated) => Inner.PopAsync(animated);
+        public Task PopToRootAsync() => Inner.PopToRootAsync();
+        public Task PopToRootAsync(bool animated) => Inner.PopToRootAsync(animated);
+        public Task PushModalAsync(Page page) => Inner.PushModalAsync(page);
+        public Task PushModalAsync(Page page, bool animated) => Inner.PushModalAsync(page, animated);
+        public Task<Page> PopModalAsync() => Inner.PopModalAsync();
+        public Task<Page> PopModalAsync(bool animated) => Inner.PopModalAsync(animated);
+        public void InsertPageBefore(Page page, Page before) => Inner.InsertPageBefore(page, before);
+        public void RemovePage(Page page) => Inner.RemovePage(page);
+    }
+
     /// <summary>A question a page puts to the user (DisplayAlert, DisplayActionSheet); the host shows it and answers.</summary>
     public sealed class PageDialog
     {
