@@ -16,7 +16,7 @@ namespace SelraRa.Host
 
     public sealed class Commands
     {
-        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | scroll | pull | back | link <url> | sleep | resume | offline | online | notifications on|off | push <title>;<text>;<url> | wait <seconds> | quit";
+        public const string Help = "commands: screen | tap <text or name> [n] | type <name or placeholder> <text> | slide <name> <value> | swipe left|right | scroll | pull | back | link <url> | sleep | resume | offline | online | notifications on|off | wait <seconds> | quit";
 
         readonly AndroidDevice device;
 
@@ -74,12 +74,6 @@ namespace SelraRa.Host
                 case "notifications":
                     // the system settings' switch for the app's notifications
                     AndroidX.Core.App.NotificationManagerCompat.NotificationsEnabled = !rest.Equals("off", StringComparison.OrdinalIgnoreCase);
-                    break;
-                case "push":
-                    var push = rest.Split(';').Select(p => p.Trim()).ToArray();
-                    if (push.Length != 3) throw new CommandException("push needs <title>;<text>;<url>");
-                    var connector = IE.Imobile.Extremepush.PushConnector.MPushConnector ?? throw new CommandException("no push connector: the analytics consent is off");
-                    device.Ui.Invoke(() => connector.Receive(new IE.Imobile.Extremepush.Api.Model.Message { Id = Guid.NewGuid().ToString("N").Substring(0, 8), Title = push[0], Text = push[1], Data = new System.Collections.Hashtable { { "u", push[2] } } }));
                     break;
                 case "wait":
                     if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) throw new CommandException("wait needs a number of seconds");
@@ -175,7 +169,7 @@ namespace SelraRa.Host
             {
                 var refresh = Screen.VisibleRoots(device.App).SelectMany(r => new Element[] { r }.Concat(Descendants(r))).OfType<RefreshView>()
                     .FirstOrDefault(v => v.IsVisible && Shown(v)) ?? throw new CommandException("nothing on screen can be pulled to refresh");
-                refresh.IsRefreshing = true;
+                refresh.SetValueFromRenderer(RefreshView.IsRefreshingProperty, true);
             });
         }
 

@@ -162,6 +162,9 @@ namespace Xamarin.Forms
 
         public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, Source.Local, true);
 
+        /// <summary>As Forms' SetValueFromRenderer: a value the platform control reports; the property's binding stays.</summary>
+        public void SetValueFromRenderer(BindableProperty property, object value) => SetValueCore(property, value, Source.Local, true, true);
+
         public void ClearValue(BindableProperty property)
         {
             var slot = GetSlot(property, false);
@@ -173,7 +176,7 @@ namespace Xamarin.Forms
             if (!Equals(old, now)) RaiseChanged(property, old, now);
         }
 
-        internal void SetValueCore(BindableProperty property, object value, Source source, bool fromUser)
+        internal void SetValueCore(BindableProperty property, object value, Source source, bool fromUser, bool keepBinding = false)
         {
             if (property == null) throw new ArgumentNullException(nameof(property));
             value = TypeConversion.ConvertTo(value, property.ReturnType);
@@ -183,7 +186,7 @@ namespace Xamarin.Forms
             var slot = GetSlot(property, true);
             // a value set by a style or inherited never covers one set in code, XAML or a binding
             if ((source == Source.Style || source == Source.Inherited) && slot.Source >= Source.Binding) return;
-            if (source == Source.Local && slot.Binding != null && fromUser && slot.Binding.Mode != BindingMode.TwoWay && slot.Binding.Mode != BindingMode.OneWayToSource)
+            if (source == Source.Local && slot.Binding != null && fromUser && !keepBinding && slot.Binding.Mode != BindingMode.TwoWay && slot.Binding.Mode != BindingMode.OneWayToSource)
             {
                 slot.Binding.Detach();
                 slot.Binding = null;

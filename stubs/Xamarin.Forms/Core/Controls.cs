@@ -364,7 +364,7 @@ namespace Xamarin.Forms
         {
             DragStarted?.Invoke(this, EventArgs.Empty);
             DragStartedCommand?.Execute(null);
-            Value = value;
+            SetValueFromRenderer(ValueProperty, value);
             DragCompleted?.Invoke(this, EventArgs.Empty);
             DragCompletedCommand?.Execute(null);
         }
