@@ -39,14 +39,23 @@ namespace SelraRa.Host
         public static List<ScreenItem> Read(Xamarin.Forms.Application app)
         {
             var items = new List<ScreenItem>();
-            foreach (var root in VisibleRoots(app)) ReadPage(root, 0, items);
+            var top = 0;
+            foreach (var root in VisibleRoots(app)) { top = items.Count; ReadPage(root, 0, items); }
             var dialog = Page.Dialogs.LastOrDefault();
             if (dialog != null)
             {
+                top = items.Count;
                 items.Add(new ScreenItem { Depth = 0, Text = "== Alert: " + string.Join(" - ", new[] { dialog.Title, dialog.Message }.Where(s => !string.IsNullOrEmpty(s))) + " ==" });
                 foreach (var button in new[] { dialog.Accept, dialog.Destruction }.Concat(dialog.Buttons).Concat(new[] { dialog.Cancel }).Where(b => b != null))
                     items.Add(new ScreenItem { Depth = 1, Text = "» [" + button + "]", Name = button, Target = dialog, Tap = () => dialog.Choose(button) });
             }
+            // a tap reaches only the page, popup or alert on top, and only what is enabled with all its parents
+            for (int i = 0; i < items.Count; i++)
+                if (items[i].Tap != null && (i < top || items[i].Element?.Ancestors().Prepend(items[i].Element).Any(e => e is VisualElement v && !v.IsEnabled) == true))
+                {
+                    items[i].Tap = null;
+                    items[i].Text = items[i].Text?.Substring(2);
+                }
             return items;
         }
 
