@@ -152,14 +152,6 @@ namespace IE.Imobile.Extremepush
         public void GetPushlist(Context context, int offset, int limit) =>
             settings.PushListListener?.PushListReceived(Inbox.Skip(offset).Take(limit).ToList(), new WeakReference(context));
 
-        /// <summary>A push arrives: it joins the inbox, and the inbox's first page goes to the push list listener.</summary>
-        public void Receive(Message message)
-        {
-            Inbox.Insert(0, message);
-            PluginHost.Write($"[push] received {message.Id}: {message.Text}");
-            GetPushlist(null, 0, 20);
-        }
-
         public class Builder : Java.Lang.Object
         {
             public Builder(string appKey, string senderId) { AppKey = appKey; SenderId = senderId; }
