@@ -14,6 +14,7 @@ namespace Microsoft.AppCenter
         public static void Start(string appSecret, params Type[] services)
         {
             Microsoft.AppCenter.Crashes.Crashes.StartSession();
+            Microsoft.AppCenter.Analytics.Analytics.Started |= services.Contains(typeof(Microsoft.AppCenter.Analytics.Analytics));
             PluginHost.Write("[appcenter] started " + string.Join(", ", services.Select(s => s.Name)));
         }
     }
@@ -23,8 +24,13 @@ namespace Microsoft.AppCenter.Analytics
 {
     public static class Analytics
     {
-        public static void TrackEvent(string name, IDictionary<string, string> properties = null) =>
-            PluginHost.Write("[analytics] " + name + (properties == null || properties.Count == 0 ? "" : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value))));
+        /// <summary>Whether AppCenter.Start was given Analytics; until then events are dropped, as the SDK does.</summary>
+        internal static bool Started;
+
+        public static void TrackEvent(string name, IDictionary<string, string> properties = null)
+        {
+            if (Started) PluginHost.Write("[analytics] " + name + (properties == null || properties.Count == 0 ? "" : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value))));
+        }
     }
 }
 
