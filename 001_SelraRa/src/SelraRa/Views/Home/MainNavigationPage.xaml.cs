@@ -8,12 +8,10 @@ namespace SelraRa.Views.Home
     {
         public MainNavigationPage() : base()
         {
-            InitializeComponent();
         }
 
         public MainNavigationPage(Page root) : base(root)
         {
-            InitializeComponent();
         }
     }
 }
