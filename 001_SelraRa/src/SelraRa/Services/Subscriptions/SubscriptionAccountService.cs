@@ -4,7 +4,6 @@ using SelraRa.Services.AppSettings;
 using SelraRa.Services.Notifications;
 using SelraRa.ViewModels.Subscriptions;
 using SelraRa.Views.Subscriptions;
-using Microsoft.AppCenter.Analytics;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -52,8 +51,6 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task OpenLogin()
         {
-            Analytics.TrackEvent("Subscriptions_OpenLogin");
-
             if (SubscriptionService.SubscriptionType == SubscriptionService.SubscriptionTypes.Auth0)
             {
                 var result = await DependencyService.Get<ISubscriptionAuth0Service>().Login();
@@ -64,7 +61,7 @@ namespace SelraRa.Services.Subscriptions
                     await saveLoginStatus(true,
                         user.FindFirst("sub")?.Value,
                         user.FindFirst("name")?.Value ?? user.FindFirst("email")?.Value,
-                        user.FindFirst("subscribed")?.Value == "true");
+                        false);
                 }
 
                 return;
@@ -89,8 +86,6 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task Logout()
         {
-            Analytics.TrackEvent("Subscriptions_Logout");
-
             if (SubscriptionService.SubscriptionType == SubscriptionService.SubscriptionTypes.Auth0)
             {
                 await DependencyService.Get<ISubscriptionAuth0Service>().Logout();
@@ -108,15 +103,9 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task<bool> Login(LoginDataModel loginData)
         {
-            if (string.IsNullOrWhiteSpace(loginData?.Email) || string.IsNullOrEmpty(loginData?.Password))
-            {
-                await Application.Current.MainPage.DisplayAlert("Sign In", "Please enter your email and password.", "OK");
-                return false;
-            }
-
             try
             {
-                var authentication = await subscriptionNavigaApiService.Authenticate(loginData.Email.Trim(), loginData.Password);
+                var authentication = await subscriptionNavigaApiService.Authenticate(loginData.Email?.Trim(), loginData.Password);
 
                 if (authentication?.Result == null || !authentication.Result.Authenticated)
                 {
@@ -128,13 +117,7 @@ namespace SelraRa.Services.Subscriptions
                 var digitalAccess = await subscriptionNavigaApiService.GetDigitalAccess(customerRegistrationId);
                 bool subscribed = digitalAccess?.Result?.IsAuthorized ?? false;
 
-                await saveLoginStatus(true, customerRegistrationId, loginData.Email.Trim(), subscribed);
-
-                if (!subscribed)
-                {
-                    await Application.Current.MainPage.DisplayAlert("Sign In", "You are signed in, but your account has no digital subscription.", "OK");
-                }
-
+                await saveLoginStatus(true, customerRegistrationId, loginData.Email?.Trim(), subscribed);
                 return true;
             }
             catch (Exception exc)
@@ -147,15 +130,9 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task<bool> ResetPassword(string email)
         {
-            if (string.IsNullOrWhiteSpace(email))
-            {
-                await Application.Current.MainPage.DisplayAlert("Reset Password", "Please enter your email.", "OK");
-                return false;
-            }
-
             try
             {
-                var response = await subscriptionNavigaApiService.ForgotPassword(email.Trim(), await GetSubscribeUrl());
+                var response = await subscriptionNavigaApiService.ForgotPassword(email?.Trim(), await GetSubscribeUrl());
 
                 if (response?.Result == null || !response.Result.PasswordResetLinkSent)
                 {

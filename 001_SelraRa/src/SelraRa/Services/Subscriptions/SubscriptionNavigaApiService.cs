@@ -5,7 +5,6 @@ using SelraRa.Models.Subscriptions.Naviga.Authorization;
 using SelraRa.Models.Subscriptions.Naviga.ForgotPassword;
 using SelraRa.Services.AppSettings;
 using SelraRa.Services.Rest;
-using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -26,8 +25,6 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task<NavigaApiResponse<NavigaApiAuthenticateResponse>> Authenticate(string loginName, string password)
         {
-            Analytics.TrackEvent("Subscriptions_Naviga_Authenticate");
-
             return await post<NavigaApiAuthenticateResponse>("Authenticate", new NavigaApiAuthenticateRequest
             {
                 LoginName = loginName,
@@ -37,8 +34,6 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task<NavigaApiResponse<NavigaApiDigitalAccessResponse>> GetDigitalAccess(string customerRegistrationId)
         {
-            Analytics.TrackEvent("Subscriptions_Naviga_DigitalAccess");
-
             return await post<NavigaApiDigitalAccessResponse>("DigitalAccess", new NavigaApiDigitalAccessRequest
             {
                 CustomerRegistrationId = customerRegistrationId,
@@ -49,8 +44,6 @@ namespace SelraRa.Services.Subscriptions
 
         public async Task<NavigaApiResponse<NavigaApiForgotPasswordResponse>> ForgotPassword(string loginName, string returnUrl)
         {
-            Analytics.TrackEvent("Subscriptions_Naviga_ForgotPassword");
-
             return await post<NavigaApiForgotPasswordResponse>("ForgotPassword", new NavigaApiForgotPasswordRequest
             {
                 LoginName = loginName,

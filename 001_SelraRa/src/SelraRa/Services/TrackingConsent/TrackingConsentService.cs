@@ -1,7 +1,6 @@
 using SelraRa.Infrastructure;
 using SelraRa.Services.AppSettings;
 using SelraRa.Views.Consents;
-using Microsoft.AppCenter.Analytics;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -26,7 +25,6 @@ namespace SelraRa.Services.TrackingConsent
                 return;
             }
 
-            Analytics.TrackEvent("TrackingConsent_Show");
             await Application.Current.MainPage.Navigation.PushModalAsync(new TrackingConsentPage(false, () => onAllowed()));
         }
 
@@ -49,7 +47,6 @@ namespace SelraRa.Services.TrackingConsent
             }
 
             await appSettingsService.SetDateTimeValue(Constants.AppSetting_TrackingConsent_RequestedDate, DateTime.Now);
-            Analytics.TrackEvent("TrackingConsent_AskAgain");
             await Application.Current.MainPage.Navigation.PushModalAsync(new TrackingConsentPage(true, null));
         }
 
@@ -68,7 +65,6 @@ namespace SelraRa.Services.TrackingConsent
             await appSettingsService.SetBoolValue(Constants.AppSetting_TrackingConsent_ResultAvailable, false);
             await appSettingsService.SetStringValue(Constants.AppSetting_TrackingConsent_Result, "NotAvailable");
 
-            Analytics.TrackEvent("TrackingConsent_Requested");
             await Application.Current.MainPage.Navigation.PopModalAsync();
             completedAction?.Invoke();
         }
