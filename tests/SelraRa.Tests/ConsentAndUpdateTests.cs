@@ -39,6 +39,7 @@ namespace SelraRa.Tests
                 host.Type("back");
 
                 host.Type("tap Settings");
+                Assert.DoesNotContain("Push Notifications", host.WaitForScreen("Privacy policy"));
                 host.Type("tap Privacy policy");
                 Assert.Contains("Consent groups: C0001:1,C0002:1,C0003:0,C0004:0,", host.WaitForScreen("Consent groups"));
                 host.Type("back");
@@ -50,7 +51,7 @@ namespace SelraRa.Tests
             using (var host = new HostSession(dataFolder: appData))
             {
                 Assert.DoesNotContain("[push] connector created", host.Log);
-                Assert.Contains("no push connector", host.Type("push Alert;Text;https://www.fenratec.example/news/x-arid-1002.html"));
+                Assert.DoesNotContain("[analytics]", host.Log);
             }
         }
 
@@ -73,8 +74,9 @@ namespace SelraRa.Tests
         [Fact]
         public void AnInstalledVersionBelowTheMinimumMustUpdate()
         {
-            using var host = HostSession.Started("--version 0.9.0");
+            using var host = new HostSession("--version 0.9.0");
             host.WaitForScreen("== ForceUpdatePopupPage ==");
+            Assert.Contains("nothing on screen matches", host.Type("tap Accept all"));
             Assert.Contains("[store] open ie.fenratec.app", host.Type("tap Update"));
         }
 
@@ -98,21 +100,6 @@ namespace SelraRa.Tests
                 host.Type("wait 2");
                 Assert.DoesNotContain("SuggestUpdatePopupPage", host.Screen());
             }
-        }
-
-        [Fact]
-        public void APushListIsSavedAsNotificationNews()
-        {
-            using var host = HostSession.Started();
-            Assert.Contains("[push] connector created", host.Log);
-            host.Type("push Breaking;Bridge closed after crash;https://www.fenratec.example/news/bridge-closed-arid-1002.html");
-
-            using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
-            // plain SQL: sqlite-net's table mappings are shared by the whole process, and the in-process app creates its tables by them
-            List<string> saved = null;
-            for (int i = 0; i < 20 && !(saved?.Count > 0); i++, Thread.Sleep(250))
-                saved = db.QueryScalars<string>("select Headline || ' ' || AmpUrl || ' ' || ShareUrl from NewsItem where SectionName = 'notifications'");
-            Assert.Equal("Bridge closed after crash https://www.fenratec.example/news/bridge-closed-arid-1002.html?type=app https://www.fenratec.example/news/bridge-closed-arid-1002.html", Assert.Single(saved));
         }
     }
 

@@ -22,6 +22,8 @@ namespace SelraRa.Tests
             host.Type("pull");
             Assert.Equal(sportFeed + 2, host.Requests("/feeds/sport.json"));
             Assert.Contains("Swimmers set for championships", host.Screen());
+            host.Type("pull");
+            Assert.Equal(sportFeed + 3, host.Requests("/feeds/sport.json"));
         }
 
         [Fact]
@@ -32,6 +34,14 @@ namespace SelraRa.Tests
 
             var output = host.Type("tap Send us a news tip");
             Assert.Contains("[launcher] open " + host.Server.BaseUrl + "/pages/tip.html", output);
+        }
+
+        [Fact]
+        public void AColumnistCardOnAPhoneOpensItsStory()
+        {
+            using var host = HostSession.Started();
+            host.Type("tap Why the cycle lanes matter");
+            host.WaitForScreen("Story 1081.");
         }
 
         [Fact]
@@ -64,7 +74,8 @@ namespace SelraRa.Tests
 
             host.Type("scroll");
             host.Type("swipe left");
-            host.WaitForScreen("Story 1003.");
+            Assert.Contains("Story 1003.", host.WaitForScreen("You have 2 free articles remaining."));
+            host.Type("tap CancelIcon");
             host.Type("scroll");
             host.Type("swipe right");
             host.WaitForScreen("Story 1002.");
@@ -121,8 +132,9 @@ namespace SelraRa.Tests
             host.Type("tap Sections");
             host.Type("tap ArrowDown");
             host.Type("tap Local");
-            Assert.Contains("NewsSubsectionPage: Local", host.WaitForScreen("Market square gets a makeover"));
+            Assert.Contains("Tabs: [News] Sections Bookmarks\n    == MainNavigationPage: News ==\n      » [< Back]", host.WaitForScreen("Market square gets a makeover"));
             host.Type("back");
+            Assert.Contains("== NewsPage ==", host.Screen());
 
             host.Type("tap Sections");
             Assert.Contains("[launcher] open " + host.Server.BaseUrl + "/pages/shop.html", host.Type("tap Shop"));

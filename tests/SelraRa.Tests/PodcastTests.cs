@@ -62,7 +62,7 @@ namespace SelraRa.Tests
             Assert.Contains("10:35", screen);
             Assert.Contains("-10:35", screen);
             host.Type("tap MediaStepForward");
-            Assert.Contains("10:50", host.Screen());
+            Assert.Contains("[Slider #PositionSlider 51.2/100]\n  10:50", host.Screen());
 
             host.Type("tap 1x");
             host.Type("tap 1.5x");

@@ -43,6 +43,7 @@ namespace SelraRa.Tests
             host.Type("tap Push Notifications");
             var screen = host.Screen();
             Assert.Contains("Turn on notifications", screen);
+            Assert.Contains("nothing on screen matches", host.Type("tap Switch 3"));
             host.Type("notifications on");
             host.Type("back");
             host.Type("tap Push Notifications");

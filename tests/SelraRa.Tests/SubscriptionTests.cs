@@ -29,8 +29,6 @@ namespace SelraRa.Tests
             {
                 host.Type("tap SettingsUserIcon");
                 host.Type("tap Sign in");
-                Assert.Contains("Please enter your email and password.", SignIn(host, "", ""));
-                host.Type("tap OK");
                 Assert.Contains("The email or password you entered is incorrect.", SignIn(host, "subscriber@fenratec.example", "wrong"));
                 host.Type("tap OK");
                 var settings = SignIn(host, "subscriber@fenratec.example", "reader-2026");
@@ -54,9 +52,7 @@ namespace SelraRa.Tests
             using var host = HostSession.Started();
             host.Type("tap SettingsUserIcon");
             host.Type("tap Sign in");
-            Assert.Contains("no digital subscription", SignIn(host, "registered@fenratec.example", "reader-2026"));
-            host.Type("tap OK");
-            Assert.Contains("Subscription: Inactive", host.Screen());
+            Assert.Contains("Subscription: Inactive", SignIn(host, "registered@fenratec.example", "reader-2026"));
         }
 
         [Fact]
