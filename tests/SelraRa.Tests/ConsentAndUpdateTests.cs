@@ -15,7 +15,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 8 from the host: consents, app-version prompts, push and Permutive.</summary>
+    /// <summary>Consents and app-version prompts from the host, and the consent data the web pages receive.</summary>
     public class ConsentAndUpdateTests
     {
         [Fact]
@@ -58,14 +58,12 @@ namespace SelraRa.Tests
         [Fact]
         public void ANewReconsentNumberAsksAgain()
         {
-            var data = Path.Combine(Path.GetTempPath(), "selrara-server-" + Guid.NewGuid().ToString("N"));
-            SubscriptionTests.CopyFolder(Path.Combine(AppContext.BaseDirectory, "data"), data);
+            var data = HostSession.CopyOfServerData();
             using var server = new StandInServer.StandInServer(data);
             string appData;
             using (var host = HostSession.Started(serverUrl: server.BaseUrl)) appData = host.DataFolder;
 
-            foreach (var (file, from, to) in new[] { ("ie/ie_manifest.json", "\"reconsentNumber\": 1", "\"reconsentNumber\": 2"), ("ie/ie_manifest.json", "\"version\": 3", "\"version\": 5"), ("ie/ie_manifest_version.json", "3", "5") })
-                File.WriteAllText(Path.Combine(data, file), File.ReadAllText(Path.Combine(data, file)).Replace(from, to));
+            HostSession.RaiseManifestNumber(data, "reconsentNumber");
 
             using (var host = new HostSession(dataFolder: appData, serverUrl: server.BaseUrl))
                 Assert.Contains("== ConsentPage ==", host.WaitForScreen("Accept all"));
@@ -103,7 +101,7 @@ namespace SelraRa.Tests
         }
     }
 
-    /// <summary>Part 8 rules: tracking consent and the clean-up of notification news.</summary>
+    /// <summary>Tracking consent and the clean-up of notification news.</summary>
     [Collection("app")]
     public class ConsentRulesTests
     {

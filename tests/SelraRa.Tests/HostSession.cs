@@ -51,6 +51,27 @@ namespace SelraRa.Tests
             WaitForPrompt(1);
         }
 
+        /// <summary>A copy of the stand-in server's data that a test may change.</summary>
+        public static string CopyOfServerData()
+        {
+            var from = Path.Combine(AppContext.BaseDirectory, "data");
+            var to = Path.Combine(Path.GetTempPath(), "selrara-server-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return to;
+        }
+
+        /// <summary>Raises one of the brand manifest's numbers (reconsentNumber, reloginNumber) from 1 to 2 in a new manifest version.</summary>
+        public static void RaiseManifestNumber(string data, string name)
+        {
+            foreach (var (file, from, to) in new[] { ("ie/ie_manifest.json", $"\"{name}\": 1", $"\"{name}\": 2"), ("ie/ie_manifest.json", "\"version\": 3", "\"version\": 5"), ("ie/ie_manifest_version.json", "3", "5") })
+                File.WriteAllText(Path.Combine(data, file), File.ReadAllText(Path.Combine(data, file)).Replace(from, to));
+        }
+
         /// <summary>A host whose first start is past the consent banner and shows the first section's stories.</summary>
         public static HostSession Started(string arguments = "", string serverUrl = null)
         {

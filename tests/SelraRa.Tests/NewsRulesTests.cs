@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 4 rules: the feed-to-rows building for each item type, and the manifest's sections as ManifestService saves them.</summary>
+    /// <summary>News rules: the feed-to-rows building for each item type, and the manifest's sections as ManifestService saves them.</summary>
     [Collection("app")]
     public class NewsRulesTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 4: reading the news from the host: sections, stories, bookmarks, tabs and app links.</summary>
+    /// <summary>Reading the news from the host: sections, stories, bookmarks, tabs and app links.</summary>
     public class NewsTests
     {
         [Fact]

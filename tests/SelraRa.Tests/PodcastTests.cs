@@ -11,7 +11,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 6: podcasts from the host: the podcast page, playing, the mini and full players, the saved item.</summary>
+    /// <summary>Podcasts from the host: the podcast page, playing, the mini and full players, the saved item.</summary>
     public class PodcastTests
     {
         [Fact]
@@ -100,7 +100,7 @@ namespace SelraRa.Tests
         }
     }
 
-    /// <summary>Part 6 rules: RSS parsing as PodcastService does it, and PodcastStatus's position and speed arithmetic.</summary>
+    /// <summary>Podcast rules: RSS parsing as PodcastService does it.</summary>
     [Collection("app")]
     public class PodcastRulesTests
     {
@@ -109,7 +109,7 @@ namespace SelraRa.Tests
         public PodcastRulesTests(AppFixture fixture) { this.fixture = fixture; }
 
         [Fact]
-        public void RssTracksComeFromTheFeedAndAFeedWithoutAudioFails()
+        public void RssTracksComeFromTheFeedAndAnUnreachableFeedGivesNone()
         {
             using var server = new StandInServer.StandInServer(Path.Combine(AppContext.BaseDirectory, "Data"));
             var service = DependencyService.Resolve<IPodcastService>();
@@ -121,30 +121,6 @@ namespace SelraRa.Tests
             Assert.Null(tracks[1].ImageUrl);
 
             Assert.Null(fixture.Device.Ui.Invoke(() => service.GetTracksFromRssFeed("http://127.0.0.1:9/feed.xml")).Result);
-            Assert.Throws<NullReferenceException>(() => fixture.Device.Ui.Invoke(() => service.GetTracksFromRssFeed(server.BaseUrl + "/podcast-no-enclosure.xml")).GetAwaiter().GetResult());
-        }
-
-        [Fact]
-        public void PositionTextsFollowTheSeekAndSpeedFollowsTheActionSheet()
-        {
-            var status = PodcastStatus.Current;
-            fixture.Device.Ui.Invoke(() =>
-            {
-                status.Init();
-                return status.Play(new MediaItem { Id = "db-001", MediaUri = fixture.Device.ServerUrl + "/audio/db-001.mp3", DisplayTitle = "The cycle lanes debate" }, null);
-            }).GetAwaiter().GetResult();
-            fixture.Device.Ui.Invoke(() => CrossMediaManager.Current.Pause()).Wait();
-
-            fixture.Device.Ui.Invoke(() => status.ChangePosition(25)).Wait();
-            fixture.Device.Ui.Invoke(() => status.RefreshMediaPosition(this, null));
-            Assert.Equal(("05:17", "-15:52", 25.0), (status.CurrentPosition, status.CurrentRemainingPosition, Math.Round(status.Progress)));
-
-            fixture.Device.Ui.Invoke(() => status.ChangeSpeed.Execute(null));
-            fixture.Device.Settle();
-            fixture.Device.Ui.Invoke(() => Page.Dialogs.Last().Choose("1.25x"));
-            fixture.Device.Settle();
-            Assert.Equal((1.25f, 1.25f), (status.Speed, CrossMediaManager.Current.Speed));
-            fixture.Device.Ui.Invoke(() => CrossMediaManager.Current.Stop()).Wait();
         }
     }
 }

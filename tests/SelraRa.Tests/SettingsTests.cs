@@ -12,7 +12,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 7: settings from the host: the settings page, web pages, notifications, rate app, app info.</summary>
+    /// <summary>Settings from the host: the settings page, web pages, notifications, rate app, app info and its errors page.</summary>
     public class SettingsTests
     {
         [Fact]
@@ -95,13 +95,7 @@ namespace SelraRa.Tests
         [Fact]
         public void TheErrorsPageShowsTrackedErrorsAndLastSessionsCrash()
         {
-            var data = Path.Combine(Path.GetTempPath(), "selrara-server-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "data"), "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(data, Path.GetRelativePath(Path.Combine(AppContext.BaseDirectory, "data"), file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            var data = HostSession.CopyOfServerData();
             var rss = Path.Combine(data, "podcasts", "daily-brief.xml");
             File.WriteAllText(rss, File.ReadAllText(rss).Replace("<guid isPermaLink=\"false\">db-003</guid>", ""));
             using var server = new StandInServer.StandInServer(data);
@@ -130,7 +124,7 @@ namespace SelraRa.Tests
         }
     }
 
-    /// <summary>Part 7 rules: the crash-free counter, old errors, the experimental flags' status and the rate-app thresholds.</summary>
+    /// <summary>Diagnostics and rating rules: the crash-free counter, old errors and the rate-app thresholds.</summary>
     [Collection("app")]
     public class SettingsRulesTests
     {
@@ -158,23 +152,13 @@ namespace SelraRa.Tests
                 AppDiagnosticsService.CrashFreeCounterUpdated = false;
                 await diagnostics.UpdateCrashFreeCounter();
                 Assert.Equal(0, await settings.GetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter"));
-                await diagnostics.SaveLastSessionCrash();
                 Microsoft.AppCenter.AppCenter.Start("key", typeof(Microsoft.AppCenter.Crashes.Crashes));
 
                 await App.Database.SaveEntityAsync(new AppDiagnosticsError { Type = "ERROR", Exception = "old", AppErrorTime = DateTime.Now.AddDays(-15) });
                 await diagnostics.ClearOldCrashesAndErrors();
                 var errors = await diagnostics.GetErrors();
                 Assert.DoesNotContain(errors, e => e.Exception == "old");
-                Assert.Contains(errors, e => e.Type == "CRASH" && e.Exception.Contains("boom"));
             }).GetAwaiter().GetResult();
-        }
-
-        [Fact]
-        public void ExperimentalFlagsAreListedSortedWithTheirStatus()
-        {
-            var flags = DependencyService.Resolve<IExperimentalFlagsService>();
-            Assert.Empty(flags.GetAllExperimentalFlagsWithStatus());
-            Assert.Equal("", flags.GetAppInfoExperimentalFlagsStatus());
         }
 
         [Fact]

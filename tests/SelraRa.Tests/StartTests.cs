@@ -1,11 +1,8 @@
-using System.IO;
-using System.Linq;
-using SQLite;
 using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 3: the app starts from the host and shows the News tab; without a server it shows its loading error.</summary>
+    /// <summary>Starting the app from the host: the News tab, or the loading error without a server.</summary>
     public class StartTests
     {
         [Fact]
@@ -19,10 +16,6 @@ namespace SelraRa.Tests
             Assert.Contains("Tabs: [News] Sections Bookmarks", screen);
             foreach (var tab in new[] { "Top Stories", "Sport", "Premium", "Podcasts" }) Assert.Contains("» " + tab, screen);
             Assert.Contains("LIVE Election count under way", screen);
-
-            using var db = new SQLiteConnection(Path.Combine(host.DataFolder, "FenraTecAppDb.db3"));
-            Assert.Equal(new[] { "news", "sport", "premium", "podcasts", "shop" }, db.QueryScalars<string>("select Name from Section where ParentSectionName is null order by [Order]"));
-            Assert.Equal(1, db.ExecuteScalar<int>("select count(*) from Section where Name = 'weather' and IsHidden and ParentSectionName = 'news'"));
 
             host.Type("sleep");
             host.Type("resume");

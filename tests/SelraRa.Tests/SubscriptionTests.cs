@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>Part 5: logging in and out, resetting a password, the paywall and metered stories, from the host.</summary>
+    /// <summary>Subscriptions from the host: logging in and out, resetting a password, the paywall and metered stories.</summary>
     public class SubscriptionTests
     {
         static string SignIn(HostSession host, string email, string password)
@@ -116,8 +116,7 @@ namespace SelraRa.Tests
         [Fact]
         public void ANewReloginNumberLogsTheUserOut()
         {
-            var data = Path.Combine(Path.GetTempPath(), "selrara-server-" + Guid.NewGuid().ToString("N"));
-            CopyFolder(Path.Combine(AppContext.BaseDirectory, "data"), data);
+            var data = HostSession.CopyOfServerData();
             using var server = new StandInServer.StandInServer(data);
             string appData;
             using (var host = HostSession.Started(serverUrl: server.BaseUrl))
@@ -128,8 +127,7 @@ namespace SelraRa.Tests
                 appData = host.DataFolder;
             }
 
-            foreach (var (file, from, to) in new[] { ("ie/ie_manifest.json", "\"reloginNumber\": 1", "\"reloginNumber\": 2"), ("ie/ie_manifest.json", "\"version\": 3", "\"version\": 5"), ("ie/ie_manifest_version.json", "3", "5") })
-                File.WriteAllText(Path.Combine(data, file), File.ReadAllText(Path.Combine(data, file)).Replace(from, to));
+            HostSession.RaiseManifestNumber(data, "reloginNumber");
 
             using (var host = new HostSession(dataFolder: appData, serverUrl: server.BaseUrl))
             {
@@ -139,19 +137,9 @@ namespace SelraRa.Tests
                 Assert.Contains("» Sign in", host.Screen());
             }
         }
-
-        internal static void CopyFolder(string from, string to)
-        {
-            foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-        }
     }
 
-    /// <summary>Part 5 rules: the visits counter's span and its clean-up.</summary>
+    /// <summary>Metered stories: the visits counter's span and its clean-up.</summary>
     [Collection("app")]
     public class VisitsCounterRulesTests
     {
