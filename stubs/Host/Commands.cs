@@ -167,7 +167,7 @@ namespace SelraRa.Host
             device.Settle();
             device.Ui.Invoke(() =>
             {
-                var refresh = Screen.VisibleRoots(device.App).SelectMany(r => new Element[] { r }.Concat(Descendants(r))).OfType<RefreshView>()
+                var refresh = Screen.VisibleRoots(device.App).SelectMany(r => new Element[] { r }.Concat(r.Descendants())).OfType<RefreshView>()
                     .FirstOrDefault(v => v.IsVisible && Shown(v)) ?? throw new CommandException("nothing on screen can be pulled to refresh");
                 refresh.SetValueFromRenderer(RefreshView.IsRefreshingProperty, true);
             });
@@ -195,7 +195,7 @@ namespace SelraRa.Host
             device.Ui.Invoke(() =>
             {
                 var shown = Screen.Read(device.App).Select(i => i.Element).Where(e => e != null).ToList();
-                var cards = shown.SelectMany(e => Ancestors(e)).OfType<PanCardView.CardsView>().LastOrDefault()
+                var cards = shown.SelectMany(e => e.Ancestors().Prepend(e)).OfType<PanCardView.CardsView>().LastOrDefault()
                     ?? throw new CommandException("nothing on screen can be swiped");
                 var count = cards.ItemsSource?.Cast<object>().Count() ?? 0;
                 var index = cards.SelectedIndex + step;
@@ -204,30 +204,10 @@ namespace SelraRa.Host
             });
         }
 
-        static System.Collections.Generic.IEnumerable<Element> Ancestors(Element e)
-        {
-            for (; e != null; e = e.Parent) yield return e;
-        }
-
-        static System.Collections.Generic.IEnumerable<Element> Descendants(Element e)
-        {
-            foreach (var c in e.LogicalChildren)
-            {
-                yield return c;
-                foreach (var d in Descendants(c)) yield return d;
-            }
-        }
-
         bool Shown(Element element)
         {
             var items = Screen.Read(device.App);
-            return items.Any(i => i.Element != null && IsInside(i.Element, element));
-        }
-
-        static bool IsInside(Element e, Element ancestor)
-        {
-            for (; e != null; e = e.Parent) if (e == ancestor) return true;
-            return false;
+            return items.Any(i => i.Element != null && i.Element.Ancestors().Prepend(i.Element).Contains(element));
         }
 
         void Back()
