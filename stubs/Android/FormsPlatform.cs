@@ -280,8 +280,6 @@ namespace Xamarin.Forms.Platform.Android
                 VisualElementRenderer<VisualElement>.Layout(renderer);
             }
         }
-
-        internal static void Reset() => handlers = null;
     }
 
     public class FormsAppCompatActivity : AndroidX.AppCompat.App.AppCompatActivity

@@ -136,9 +136,6 @@ namespace IE.Imobile.Extremepush
         public HashSet<string> Read { get; } = new HashSet<string>();
         public string DeviceId { get; } = Guid.NewGuid().ToString("N");
 
-        /// <summary>Forgets the connector (a new process).</summary>
-        public static void Reset() => MPushConnector = null;
-
         public void HitEvent(string name, string value) { Events.Add((name, value)); PluginHost.Write($"[push] event {name} {value}".TrimEnd()); }
         public void HitTag(string name, string value) { Tags[name] = value; PluginHost.Write($"[push] tag {name}={value}"); }
         public void OpenInbox(Android.App.Activity activity) => PluginHost.Write("[push] inbox opened");

@@ -11,7 +11,6 @@ namespace Xamarin.Essentials
     public static class FileSystem
     {
         public static string AppDataDirectory { get { Directory.CreateDirectory(PluginHost.AppDataDirectory); return PluginHost.AppDataDirectory; } }
-        public static string CacheDirectory => Path.Combine(AppDataDirectory, "cache");
     }
 
     /// <summary>Preferences kept in a JSON file in the app's data folder, as Android keeps its shared preferences.</summary>
@@ -55,7 +54,6 @@ namespace Xamarin.Essentials
 
         public static bool ContainsKey(string key) { lock (locker) return Values.ContainsKey(key); }
         public static void Remove(string key) { lock (locker) { Values.Remove(key); Save(); } }
-        public static void Clear() { lock (locker) { Values.Clear(); Save(); } }
         public static string Get(string key, string defaultValue) => Read(key, defaultValue, s => s);
         public static bool Get(string key, bool defaultValue) => Read(key, defaultValue, bool.Parse);
         public static int Get(string key, int defaultValue) => Read(key, defaultValue, int.Parse);
@@ -130,7 +128,6 @@ namespace Xamarin.Essentials
         public static void Track() { }
         public static string CurrentVersion => AppInfo.VersionString;
         public static string CurrentBuild => AppInfo.BuildString;
-        public static bool IsFirstLaunchEver => false;
     }
 
     public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
@@ -160,19 +157,8 @@ namespace Xamarin.Essentials
 
     public static class Launcher
     {
-        public static Task<bool> CanOpenAsync(string uri) => Task.FromResult(true);
         public static Task OpenAsync(string uri) { PluginHost.Write("[launcher] open " + uri); return Task.CompletedTask; }
         public static Task OpenAsync(Uri uri) => OpenAsync(uri.ToString());
-        public static Task<bool> TryOpenAsync(string uri) { PluginHost.Write("[launcher] open " + uri); return Task.FromResult(true); }
-    }
-
-    public enum BrowserLaunchMode { SystemPreferred, External }
-
-    public static class Browser
-    {
-        public static Task OpenAsync(string uri) { PluginHost.Write("[browser] open " + uri); return Task.CompletedTask; }
-        public static Task OpenAsync(Uri uri) => OpenAsync(uri.ToString());
-        public static Task<bool> OpenAsync(string uri, BrowserLaunchMode launchMode) { PluginHost.Write("[browser] open " + uri); return Task.FromResult(true); }
     }
 
     public class ShareTextRequest
@@ -216,9 +202,7 @@ namespace Xamarin.Essentials
     public static class Clipboard
     {
         static string text;
-        public static bool HasText => !string.IsNullOrEmpty(text);
         public static Task SetTextAsync(string value) { text = value; PluginHost.Write("[clipboard] " + value); return Task.CompletedTask; }
-        public static Task<string> GetTextAsync() => Task.FromResult(text);
     }
 
     public class FeatureNotSupportedException : NotSupportedException

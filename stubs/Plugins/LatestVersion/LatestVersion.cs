@@ -15,9 +15,7 @@ namespace Plugin.LatestVersion
 
         sealed class StoreLatestVersion : ILatestVersion
         {
-            public string InstalledVersionNumber => PluginHost.VersionString;
             public Task<string> GetLatestVersionNumber() => Task.FromResult(StoreVersion ?? PluginHost.VersionString);
-            public Task<bool> IsUsingLatestVersion() => Task.FromResult((StoreVersion ?? PluginHost.VersionString) == PluginHost.VersionString);
             public Task OpenAppInStore() { PluginHost.Write("[store] open " + PluginHost.PackageName); return Task.CompletedTask; }
         }
     }
@@ -27,9 +25,7 @@ namespace Plugin.LatestVersion.Abstractions
 {
     public interface ILatestVersion
     {
-        string InstalledVersionNumber { get; }
         Task<string> GetLatestVersionNumber();
-        Task<bool> IsUsingLatestVersion();
         Task OpenAppInStore();
     }
 }

@@ -35,7 +35,6 @@ namespace MediaManager
         public static bool IsPlaying(this IMediaManager mediaManager) => mediaManager.State == MediaPlayerState.Playing;
         public static bool IsBuffering(this IMediaManager mediaManager) => mediaManager.State == MediaPlayerState.Buffering || mediaManager.State == MediaPlayerState.Loading;
         public static bool IsStopped(this IMediaManager mediaManager) => mediaManager.State == MediaPlayerState.Stopped || mediaManager.State == MediaPlayerState.Failed;
-        public static Task PlayPause(this IMediaManager mediaManager) => mediaManager.IsPlaying() ? mediaManager.Pause() : mediaManager.Play();
     }
 
     sealed class ClockMediaManager : IMediaManager, IMediaQueue, INotificationManager, IMediaExtractor

@@ -83,12 +83,6 @@ namespace OneTrust
             Save(saved);
         }
 
-        public int getConsentStatusForCategory(string categoryId)
-        {
-            var value = Saved()["consents"]?[categoryId];
-            return value == null ? -1 : value.Value<int>();
-        }
-
         public object getAllSavedConsentValuesFromDisk() => Saved()["consents"] ?? new JObject();
 
         void SaveAll(int value)

@@ -12,7 +12,6 @@ namespace Plugin.StoreReview
 
         sealed class PrintedStoreReview : IStoreReview
         {
-            public void OpenStoreListing(string appId) => PluginHost.Write("[store] listing " + appId);
             public void OpenStoreReviewPage(string appId) => PluginHost.Write("[store] review page " + appId);
             public Task<ReviewStatus> RequestReview(bool testMode) { PluginHost.Write("[store] review requested"); return Task.FromResult(ReviewStatus.Succeeded); }
         }
@@ -25,7 +24,6 @@ namespace Plugin.StoreReview.Abstractions
 
     public interface IStoreReview
     {
-        void OpenStoreListing(string appId);
         void OpenStoreReviewPage(string appId);
         Task<ReviewStatus> RequestReview(bool testMode);
     }

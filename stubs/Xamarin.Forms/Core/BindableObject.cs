@@ -22,7 +22,6 @@ namespace Xamarin.Forms
         public Type DeclaringType { get; private set; }
         public object DefaultValue { get; private set; }
         public BindingMode DefaultBindingMode { get; private set; }
-        public bool IsReadOnly { get; private set; }
         internal bool IsAttached { get; private set; }
         internal BindingPropertyChangedDelegate PropertyChanged;
         internal BindingPropertyChangingDelegate PropertyChanging;
@@ -48,16 +47,6 @@ namespace Xamarin.Forms
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
         {
             return Make(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true);
-        }
-
-        public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue,
-            BindingMode defaultBindingMode = BindingMode.OneWayToSource, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-        {
-            var p = Make(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false);
-            p.IsReadOnly = true;
-            return new BindablePropertyKey(p);
         }
 
         public static BindableProperty Create<TDeclarer, TPropertyType>(Expression<Func<TDeclarer, TPropertyType>> getter, TPropertyType defaultValue,
@@ -94,18 +83,11 @@ namespace Xamarin.Forms
             {
                 var f = t.GetField(name + "Property", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy);
                 if (f != null && f.GetValue(null) is BindableProperty bp) return bp;
-                if (f != null && f.GetValue(null) is BindablePropertyKey key) return key.BindableProperty;
             }
             return null;
         }
 
         public override string ToString() => DeclaringType?.Name + "." + PropertyName;
-    }
-
-    public sealed class BindablePropertyKey
-    {
-        internal BindablePropertyKey(BindableProperty property) { BindableProperty = property; }
-        public BindableProperty BindableProperty { get; }
     }
 
     public abstract class BindableObject : INotifyPropertyChanged
@@ -159,8 +141,6 @@ namespace Xamarin.Forms
         public bool IsSet(BindableProperty property) => slots.TryGetValue(property, out var s) && s.Source != Source.Default;
 
         public void SetValue(BindableProperty property, object value) => SetValueCore(property, value, Source.Local, true);
-
-        public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, Source.Local, true);
 
         /// <summary>As Forms' SetValueFromRenderer: a value the platform control reports; the property's binding stays.</summary>
         public void SetValueFromRenderer(BindableProperty property, object value) => SetValueCore(property, value, Source.Local, true, true);
@@ -228,8 +208,6 @@ namespace Xamarin.Forms
             slot.Binding.Detach();
             slot.Binding = null;
         }
-
-        internal BindingExpression GetBinding(BindableProperty property) => GetSlot(property, false)?.Binding;
 
         internal IEnumerable<KeyValuePair<BindableProperty, Slot>> Slots => slots;
 
@@ -299,14 +277,6 @@ namespace Xamarin.Forms
         {
             PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
         }
-
-        protected void ApplyBindings()
-        {
-            foreach (var pair in new List<KeyValuePair<BindableProperty, Slot>>(slots))
-                pair.Value.Binding?.Apply();
-        }
-
-        public Xamarin.Forms.Internals.IDispatcher Dispatcher => null;
     }
 
     internal interface IDynamicValue
@@ -334,11 +304,3 @@ namespace Xamarin.Forms
     }
 }
 
-namespace Xamarin.Forms.Internals
-{
-    public interface IDispatcher
-    {
-        void BeginInvokeOnMainThread(Action action);
-        bool IsInvokeRequired { get; }
-    }
-}

@@ -199,8 +199,6 @@ namespace Xamarin.Forms
         public virtual bool IsEmpty => false;
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromUri(Uri uri) => new UriImageSource { Uri = uri };
-        public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = t => Task.FromResult(stream()) };
-        public static ImageSource FromResource(string resource) => new FileImageSource { File = resource };
 
         public static implicit operator ImageSource(string source) =>
             Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme != "file" ? FromUri(uri) : FromFile(source);
@@ -231,14 +229,7 @@ namespace Xamarin.Forms
     public sealed class UriImageSource : ImageSource
     {
         public Uri Uri { get; set; }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; }
         public override string ToString() => Uri?.ToString();
-    }
-
-    public sealed class StreamImageSource : ImageSource
-    {
-        public Func<CancellationToken, Task<Stream>> Stream { get; set; }
     }
 
     public class Image : View

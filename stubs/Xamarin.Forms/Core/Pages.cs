@@ -226,15 +226,9 @@ namespace Xamarin.Forms
         public event EventHandler<NavigationEventArgs> PoppedToRoot;
 
         public static bool GetHasNavigationBar(BindableObject page) => (bool)page.GetValue(HasNavigationBarProperty);
-        public static void SetHasNavigationBar(BindableObject page, bool value) => page.SetValue(HasNavigationBarProperty, value);
-        public static bool GetHasBackButton(Page page) => (bool)page.GetValue(HasBackButtonProperty);
-        public static void SetHasBackButton(Page page, bool value) => page.SetValue(HasBackButtonProperty, value);
-        public static string GetBackButtonTitle(BindableObject page) => (string)page.GetValue(BackButtonTitleProperty);
         public static void SetBackButtonTitle(BindableObject page, string value) => page.SetValue(BackButtonTitleProperty, value);
         public static View GetTitleView(BindableObject bindable) => (View)bindable.GetValue(TitleViewProperty);
         public static void SetTitleView(BindableObject bindable, View value) => bindable.SetValue(TitleViewProperty, value);
-        public static void SetTitleIconImageSource(BindableObject bindable, ImageSource value) => bindable.SetValue(TitleIconImageSourceProperty, value);
-        public static void SetIconColor(BindableObject bindable, Color value) => bindable.SetValue(IconColorProperty, value);
 
         void PushPage(Page page)
         {
@@ -476,7 +470,6 @@ namespace Xamarin.Forms
         public IAppLinks AppLinks { get; set; } = new AppLinksRegistry();
         public IDictionary<string, object> Properties { get; } = new Dictionary<string, object>();
         public OSAppTheme RequestedTheme { get; set; } = OSAppTheme.Light;
-        public OSAppTheme UserAppTheme { get; set; }
         public INavigation Navigation { get; }
         internal List<Page> ModalPages => modals;
         internal bool Started { get; private set; }
@@ -508,8 +501,6 @@ namespace Xamarin.Forms
 
         internal void SendPageAppearing(Page page) => PageAppearing?.Invoke(this, page);
         internal void SendPageDisappearing(Page page) => PageDisappearing?.Invoke(this, page);
-
-        public Task SavePropertiesAsync() => Task.CompletedTask;
 
         sealed class AppNavigation : INavigation
         {

@@ -26,18 +26,10 @@ namespace Xamarin.Forms
         public bool IsDefault => isDefault;
 
         public static Color Default => new Color(true);
-        public static Color Accent => FromHex("#FF3498DB");
         public static Color Transparent => new Color(1, 1, 1, 0);
         public static Color White => new Color(1, 1, 1);
-        public static Color Black => new Color(0, 0, 0);
-        public static Color Red => FromHex("#FF0000");
-        public static Color Gray => FromHex("#808080");
-        public static Color LightGray => FromHex("#D3D3D3");
-        public static Color Orange => FromHex("#FFA500");
 
-        public static Color FromRgb(int r, int g, int b) => new Color(r / 255.0, g / 255.0, b / 255.0);
         public static Color FromRgba(int r, int g, int b, int a) => new Color(r / 255.0, g / 255.0, b / 255.0, a / 255.0);
-        public static Color FromRgb(double r, double g, double b) => new Color(r, g, b);
 
         public static Color FromHex(string hex)
         {
@@ -47,9 +39,6 @@ namespace Xamarin.Forms
             if (hex.Length != 8 || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var v)) return Default;
             return FromRgba((int)((v >> 16) & 0xFF), (int)((v >> 8) & 0xFF), (int)(v & 0xFF), (int)(v >> 24));
         }
-
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
-        public Color WithAlpha(double alpha) => new Color(R, G, B, alpha);
 
         public string ToHex() => isDefault ? "Default" : $"#{(int)Math.Round(A * 255):X2}{(int)Math.Round(R * 255):X2}{(int)Math.Round(G * 255):X2}{(int)Math.Round(B * 255):X2}";
 
@@ -302,18 +291,10 @@ namespace Xamarin.Forms
     {
         readonly Func<double, double> f;
         public Easing(Func<double, double> easingFunc) { f = easingFunc; }
-        public double Ease(double v) => f(v);
         public static readonly Easing Linear = new Easing(x => x);
         public static readonly Easing SinOut = new Easing(x => Math.Sin(x * Math.PI * 0.5));
         public static readonly Easing SinIn = new Easing(x => 1.0 - Math.Cos(x * Math.PI * 0.5));
-        public static readonly Easing SinInOut = new Easing(x => -Math.Cos(Math.PI * x) / 2.0 + 0.5);
-        public static readonly Easing CubicIn = new Easing(x => x * x * x);
-        public static readonly Easing CubicOut = new Easing(x => Math.Pow(x - 1.0, 3.0) + 1.0);
-        public static readonly Easing CubicInOut = new Easing(x => x < 0.5f ? Math.Pow(x * 2.0, 3.0) / 2.0 : (Math.Pow((x - 1) * 2.0, 3.0) + 2.0) / 2.0);
-        public static readonly Easing BounceOut = new Easing(x => x);
-        public static readonly Easing BounceIn = new Easing(x => x);
         public static readonly Easing SpringIn = new Easing(x => x * x * ((1.70158 + 1) * x - 1.70158));
-        public static readonly Easing SpringOut = new Easing(x => (x - 1) * (x - 1) * ((1.70158 + 1) * (x - 1) + 1.70158) + 1);
         public static implicit operator Easing(Func<double, double> func) => new Easing(func);
     }
 

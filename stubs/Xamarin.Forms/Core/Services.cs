@@ -37,15 +37,6 @@ namespace Xamarin.Forms
             }
         }
 
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (locker)
-            {
-                registered[typeof(T)] = instance.GetType();
-                instances[typeof(T)] = instance;
-            }
-        }
-
         public static T Resolve<T>(DependencyFetchTarget fallbackFetchTarget = DependencyFetchTarget.GlobalInstance) where T : class => Get<T>(fallbackFetchTarget);
 
         public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
@@ -79,18 +70,6 @@ namespace Xamarin.Forms
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 foreach (var attr in assembly.GetCustomAttributes<DependencyAttribute>())
                     scanned.Add(attr.Implementor);
-        }
-
-        /// <summary>Forgets every registration and instance (a new run of the app in the same process).</summary>
-        internal static void Reset()
-        {
-            lock (locker)
-            {
-                registered.Clear();
-                instances.Clear();
-                scanned.Clear();
-                assembliesScanned = false;
-            }
         }
     }
 
@@ -180,15 +159,6 @@ namespace Xamarin.Forms
             return tcs.Task;
         }
 
-        public static void StartTimer(TimeSpan interval, Func<bool> callback)
-        {
-            Timer timer = null;
-            timer = new Timer(_ => BeginInvokeOnMainThread(() =>
-            {
-                if (!callback()) timer.Dispose();
-            }), null, interval, interval);
-        }
-
         public static double GetNamedSize(NamedSize size, Type targetElementType) => GetNamedSize(size, targetElementType, false);
 
         public static double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
@@ -227,7 +197,6 @@ namespace Xamarin.Forms
 
         public bool CanExecute(object parameter) => canExecute?.Invoke(parameter) ?? true;
         public void Execute(object parameter) => execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public sealed class Command<T> : Command
@@ -277,33 +246,6 @@ namespace Xamarin.Forms
             finished?.Invoke(end, false);
         }
     }
-
-    public static class AnimationExtensions
-    {
-        public static void Animate(this IAnimatable self, string name, Animation animation, uint rate = 16, uint length = 250, Easing easing = null,
-            Action<double, bool> finished = null, Func<bool> repeat = null) => animation.Commit(self, name, rate, length, easing, finished, repeat);
-
-        public static void Animate(this IAnimatable self, string name, Action<double> callback, double start, double end, uint rate = 16, uint length = 250,
-            Easing easing = null, Action<double, bool> finished = null, Func<bool> repeat = null) =>
-            new Animation(callback, start, end).Commit(self, name, rate, length, easing, finished, repeat);
-
-        public static bool AbortAnimation(this IAnimatable self, string handle) => false;
-        public static bool AnimationIsRunning(this IAnimatable self, string handle) => false;
-    }
-
-    public static class ViewExtensions
-    {
-        public static Task<bool> FadeTo(this VisualElement view, double opacity, uint length = 250, Easing easing = null) { view.Opacity = opacity; return Task.FromResult(true); }
-        public static Task<bool> ScaleTo(this VisualElement view, double scale, uint length = 250, Easing easing = null) { view.Scale = scale; return Task.FromResult(true); }
-        public static Task<bool> RotateTo(this VisualElement view, double rotation, uint length = 250, Easing easing = null) { view.Rotation = rotation; return Task.FromResult(true); }
-        public static Task<bool> TranslateTo(this VisualElement view, double x, double y, uint length = 250, Easing easing = null)
-        {
-            view.TranslationX = x; view.TranslationY = y;
-            return Task.FromResult(true);
-        }
-        public static Task<bool> LayoutTo(this VisualElement view, Rectangle bounds, uint length = 250, Easing easing = null) { view.Arrange(bounds); return Task.FromResult(true); }
-        public static void CancelAnimations(this VisualElement view) { }
-    }
 }
 
 namespace Xamarin.Forms.Internals
@@ -324,7 +266,5 @@ namespace Xamarin.Forms.Internals
             Device.RuntimePlatform = runtimePlatform;
             Device.Idiom = idiom;
         }
-
-        public static void Reset() => DependencyService.Reset();
     }
 }

@@ -63,8 +63,6 @@ namespace Xamarin.Forms
 
         /// <summary>Set by the platform renderer: runs a script in the loaded page and answers its result.</summary>
         public Func<string, Task<string>> EvaluateJavaScriptRequested;
-        public event EventHandler ReloadRequested;
-        public event EventHandler GoBackRequested;
 
         public async Task<string> EvaluateJavaScriptAsync(string script)
         {
@@ -73,9 +71,6 @@ namespace Xamarin.Forms
             if (result == "null") return null;
             return result?.Trim('"');
         }
-        public void Eval(string script) => EvaluateJavaScriptAsync(script);
-        public void Reload() => ReloadRequested?.Invoke(this, EventArgs.Empty);
-        public void GoBack() => GoBackRequested?.Invoke(this, EventArgs.Empty);
 
         public void SendNavigating(WebNavigatingEventArgs args) => Navigating?.Invoke(this, args);
         public void SendNavigated(WebNavigatedEventArgs args) => Navigated?.Invoke(this, args);
