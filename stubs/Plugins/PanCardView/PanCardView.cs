@@ -33,8 +33,11 @@ namespace PanCardView
             PropertyChanged += (s, e) =>
             {
                 // as CardsView does: the first card is selected when items arrive, none when there are none
-                var count = e.PropertyName == "RealisedItems" ? RealiseItems().Count : -1;
-                if (count == 0 && SelectedIndex != -1 || count > 0 && SelectedIndex < 0) SelectedIndex = count == 0 ? -1 : 0;
+                if (e.PropertyName == "RealisedItems")
+                {
+                    var count = RealiseItems().Count;
+                    if (count == 0 ? SelectedIndex != -1 : SelectedIndex < 0) SelectedIndex = count == 0 ? -1 : 0;
+                }
                 if (e.PropertyName == "RealisedItems" || e.PropertyName == nameof(ItemsSource) || e.PropertyName == nameof(ItemTemplate)) ShowSelected();
             };
         }

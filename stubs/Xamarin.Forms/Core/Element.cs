@@ -438,14 +438,16 @@ namespace Xamarin.Forms
 
         internal void ApplyTrigger(BindableObject target)
         {
-            if (Property != null && Value is BindingBase binding) target.SetBinding(Property, binding);
-            else if (Property != null) target.PushTriggerValue(Property, this, Value);
+            if (Property == null) return;
+            if (Value is BindingBase binding) target.SetBinding(Property, binding);
+            else target.PushTriggerValue(Property, this, Value);
         }
 
         internal void UnapplyTrigger(BindableObject target)
         {
-            if (Property != null && Value is BindingBase) target.ClearValue(Property);
-            else if (Property != null) target.PopTriggerValue(Property, this);
+            if (Property == null) return;
+            if (Value is BindingBase) target.ClearValue(Property);
+            else target.PopTriggerValue(Property, this);
         }
     }
 
