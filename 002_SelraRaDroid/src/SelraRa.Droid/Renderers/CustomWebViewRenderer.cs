@@ -59,7 +59,7 @@ namespace SelraRa.Droid.Renderers
                         WebSettingsCompat.SetForceDark(Control.Settings, WebSettingsCompat.ForceDarkOn);
                     }
                 }
-                var ua = customWebView.GetUserAgent();
+                var ua = customWebView?.GetUserAgent();
                 if (!string.IsNullOrEmpty(ua))
                 {
                     Control.Settings.UserAgentString = ua;
@@ -72,11 +72,16 @@ namespace SelraRa.Droid.Renderers
         {
             if (disposed)
             {
+                base.Dispose(disposing);
                 return;
             }
 
             disposed = true;
-            Control.ScrollChange -= Control_ScrollChange;
+            if (Control != null)
+            {
+                Control.ScrollChange -= Control_ScrollChange;
+            }
+            base.Dispose(disposing);
         }
 
         private void Control_ScrollChange(object sender, Android.Views.View.ScrollChangeEventArgs e)
@@ -116,7 +121,8 @@ namespace SelraRa.Droid.Renderers
                     view.LoadUrl(request.Url.ToString());
                 }
 
-                return !result;
+                // the link is loaded above, or not at all
+                return true;
             }
 
 
