@@ -27,7 +27,7 @@ namespace SelraRa.Droid.FenraTec
             {
                 Log.Debug("MessageResponseReceived", p0.ToJson());
             }
-            if (p0 != null)
+            if (p1 != null)
             {
                 foreach (var item in p1)
                 {
@@ -57,9 +57,9 @@ namespace SelraRa.Droid.FenraTec
                     AppDiagnosticsService.TrackError(exc, "PushListCallback", "App_PushNotifications");
                 });
             }
-            catch
+            catch (System.Exception exc)
             {
-                System.Console.WriteLine("!!! XPushExample", "Empty message list received");
+                AppDiagnosticsService.TrackError(exc, "PushListCallback", "App_PushNotifications");
             }
         }
 
@@ -79,7 +79,8 @@ namespace SelraRa.Droid.FenraTec
             // Setup Crash Reporting
             List<System.Type> appCenterList = new List<System.Type>();
             appCenterList.Add(typeof(Crashes));
-            if (userConsentAnalyticsFlag)
+            // analytics only once the user has answered (the key exists) and opted in
+            if (PreferenceManager.GetDefaultSharedPreferences(this).GetBoolean("ONETRUST_C0003", false))
             {
                 appCenterList.Add(typeof(Analytics));
             }

@@ -26,6 +26,7 @@ namespace SelraRa.Tests
             {
                 appData = host.DataFolder;
                 host.WaitForScreen("Accept all");
+                Assert.DoesNotContain("[analytics]", host.Log);
                 Assert.Contains("[launcher] open https://www.onetrust.example/privacy", host.Type("tap privacy policy"));
                 host.Type("tap Manage my settings");
                 host.Type("tap Switch on 2");
