@@ -1,4 +1,6 @@
+using System.Collections.ObjectModel;
 using System.Linq;
+using SelraRa.Framework.Controls.TabView;
 using SelraRa.Models.Database.Sections;
 using SelraRa.Views.News;
 using Xamarin.Forms;
@@ -7,7 +9,7 @@ using Xunit;
 
 namespace SelraRa.Tests
 {
-    /// <summary>News rules: the feed-to-rows building for each item type, and the manifest's sections as ManifestService saves them.</summary>
+    /// <summary>News rules: the feed-to-rows building for each item type, the manifest's sections as ManifestService saves them, and the section tab bar.</summary>
     [Collection("app")]
     public class NewsRulesTests
     {
@@ -61,6 +63,28 @@ namespace SelraRa.Tests
                 "title_tablet", "puzzles_tablet", "title_tablet", "sponsored_news_tablet",
                 "static_banners_openurl", "static_buttons_openurl"
             }, Rows(TargetIdiom.Tablet));
+        }
+
+        [Fact]
+        public void TheTabBarShowsItsOwnTabsAndFollowsEachNewCollection()
+        {
+            fixture.Device.Ui.Invoke(() =>
+            {
+                string Shown(TabNavigationView view) => string.Join(",", ((StackLayout)((ScrollView)view.Content).Content).Children.Cast<TabNavigationItemView>().Select(t => t.Title));
+                var first = new TabNavigationView();
+                var second = new TabNavigationView();
+                first.Tabs.Add(new TabNavigationItem { Title = "News" });
+                Assert.Equal(("News", ""), (Shown(first), Shown(second)));
+
+                var bound = new ObservableCollection<TabNavigationItem>();
+                first.Tabs = bound;
+                bound.Add(new TabNavigationItem { Title = "Sport" });
+                bound.Add(new TabNavigationItem { Title = "Money" });
+                bound[0] = new TabNavigationItem { Title = "Local" };
+                Assert.Equal("Local,Money", Shown(first));
+                bound.Clear();
+                Assert.Equal("", Shown(first));
+            });
         }
 
         [Fact]

@@ -15,8 +15,8 @@ namespace SelraRa.Framework.Controls.TabView
         private ScrollView scrollView;
 
         public static readonly BindableProperty TabsProperty =
-            BindableProperty.Create("Tabs", typeof(ObservableCollection<TabNavigationItem>), typeof(TabNavigationView), new ObservableCollection<TabNavigationItem>(),
-            BindingMode.TwoWay, null, tabsPropertyChanged);
+            BindableProperty.Create("Tabs", typeof(ObservableCollection<TabNavigationItem>), typeof(TabNavigationView), null,
+            BindingMode.TwoWay, null, tabsPropertyChanged, defaultValueCreator: bindable => new ObservableCollection<TabNavigationItem>());
 
         public static readonly BindableProperty SelectedIndexProperty =
             BindableProperty.Create("SelectedIndex", typeof(int), typeof(TabNavigationView), -1,
@@ -81,8 +81,13 @@ namespace SelraRa.Framework.Controls.TabView
         {
             var view = (TabNavigationView)bindable;
 
+            if (oldValue != null)
+            {
+                ((ObservableCollection<TabNavigationItem>)oldValue).CollectionChanged -= view.onTabsCollectionChanged;
+            }
             if (newValue != null)
             {
+                ((ObservableCollection<TabNavigationItem>)newValue).CollectionChanged += view.onTabsCollectionChanged;
                 view.removeAllTabs();
                 foreach (var tab in (ObservableCollection<TabNavigationItem>)newValue)
                 {
@@ -117,7 +122,14 @@ namespace SelraRa.Framework.Controls.TabView
                     updateSelectedIndex(SelectedIndex);
                     break;
                 default:
-                    throw new NotSupportedException();
+                    // Reset, Replace and Move: show the collection as it is now
+                    removeAllTabs();
+                    foreach (var tab in Tabs)
+                    {
+                        tabAdded(tab);
+                    }
+                    updateSelectedIndex(SelectedIndex);
+                    break;
             }
         }
 
@@ -158,8 +170,13 @@ namespace SelraRa.Framework.Controls.TabView
         private void onTabItemTapped(object tappedItem)
         {
             var tabIndex = tabsViews.IndexOf((TabNavigationItemView)tappedItem);
+            var sameTab = tabIndex == SelectedIndex;
             updateSelectedIndex(tabIndex);
-            raiseSelectedTabIndexChanged(new SelectedPositionChangedEventArgs(tabIndex));
+            // a new index raises the event from selectedIndexPropertyChanged
+            if (sameTab)
+            {
+                raiseSelectedTabIndexChanged(new SelectedPositionChangedEventArgs(tabIndex));
+            }
         }
 
         private static void selectedIndexPropertyChanged(BindableObject bindable, object oldvalue, object newvalue)
