@@ -17,12 +17,24 @@ namespace SelraRa.Tests
         [Fact]
         public void PodcastPageListsTheTracksAndAPremiumPodcastNeedsASubscription()
         {
-            using var host = HostSession.Started();
+            var data = HostSession.CopyOfServerData();
+            using var server = new StandInServer.StandInServer(data);
+            using var host = HostSession.Started(serverUrl: server.BaseUrl);
             host.Type("tap Podcasts");
             host.Type("tap The Daily Brief");
             var screen = host.WaitForScreen("Storm season");
             Assert.Contains("The Newsroom · 20:00", screen);
             Assert.Contains("The cycle lanes debate", screen);
+
+            // a pull that finds no feed ends its refresh, so the next pull loads the feed again
+            var feed = Path.Combine(data, "podcasts", "daily-brief.xml");
+            File.Move(feed, feed + ".gone");
+            host.Type("pull");
+            host.Type("wait 1");
+            Assert.DoesNotContain("Storm season", host.Screen());
+            File.Move(feed + ".gone", feed);
+            host.Type("pull");
+            host.WaitForScreen("Storm season");
 
             host.Type("back");
             host.Type("tap Money Matters");

@@ -93,38 +93,32 @@ namespace SelraRa.Tests
         }
 
         [Fact]
-        public void TheErrorsPageShowsTrackedErrorsAndLastSessionsCrash()
+        public void TheErrorsPageShowsTrackedErrors()
         {
             var data = HostSession.CopyOfServerData();
             var rss = Path.Combine(data, "podcasts", "daily-brief.xml");
             File.WriteAllText(rss, File.ReadAllText(rss).Replace("<guid isPermaLink=\"false\">db-003</guid>", ""));
             using var server = new StandInServer.StandInServer(data);
 
-            string appData;
-            using (var host = HostSession.Started(serverUrl: server.BaseUrl))
-            {
-                host.Type("tap Podcasts");
-                host.Type("tap The Daily Brief");
-                host.Type("wait 1");
-                Assert.Contains("[crash] NullReferenceException", host.Log);
-                appData = host.DataFolder;
-            }
-            using (var host = new HostSession(dataFolder: appData, serverUrl: "http://127.0.0.1:9"))
-            {
-                host.Type("wait 6");
-                host.Type("tap SettingsUserIcon");
-                host.Type("tap SelraRa 1.0.0 (1)");
-                host.Type("tap SelraRa 1.0.0 (1)");
-                host.Type("tap TestConfiguration");
-                host.Type("tap Errors");
-                var screen = host.Screen();
-                Assert.Contains("Type: CRASH", screen);
-                Assert.Contains("Type: ERROR", screen);
-            }
+            using var host = HostSession.Started(serverUrl: server.BaseUrl);
+            host.Type("tap Podcasts");
+            host.Type("tap The Daily Brief");
+            host.Type("wait 1");
+            // a feed item without a guid is a tracked error, not a crash
+            Assert.DoesNotContain("[crash]", host.Log);
+            host.Type("back");
+            host.Type("tap SettingsUserIcon");
+            host.Type("tap SelraRa 1.0.0 (1)");
+            host.Type("tap SelraRa 1.0.0 (1)");
+            host.Type("tap TestConfiguration");
+            host.Type("tap Errors");
+            var screen = host.Screen();
+            Assert.Contains("Type: ERROR", screen);
+            Assert.Contains("PodcastService_GetTracksFromRssFeed", screen);
         }
     }
 
-    /// <summary>Diagnostics and rating rules: the crash-free counter, old errors and the rate-app thresholds.</summary>
+    /// <summary>Diagnostics and rating rules: the crash-free counter, the last session's crash, old errors and the rate-app thresholds.</summary>
     [Collection("app")]
     public class SettingsRulesTests
     {
@@ -135,7 +129,7 @@ namespace SelraRa.Tests
         Task OnUi(Func<Task> work) => fixture.Device.Ui.Invoke(work);
 
         [Fact]
-        public void CrashFreeCounterCountsCleanStartsAndOldErrorsGo()
+        public void CrashFreeCounterCountsCleanStartsTheLastCrashIsSavedAndOldErrorsGo()
         {
             OnUi(async () =>
             {
@@ -152,6 +146,8 @@ namespace SelraRa.Tests
                 AppDiagnosticsService.CrashFreeCounterUpdated = false;
                 await diagnostics.UpdateCrashFreeCounter();
                 Assert.Equal(0, await settings.GetIntValue("AppSetting_AppDiagnostics_CrashFreeCounter"));
+                await diagnostics.SaveLastSessionCrash();
+                Assert.Contains(await diagnostics.GetErrors(), e => e.Type == "CRASH" && e.Exception.Contains("boom"));
                 Microsoft.AppCenter.AppCenter.Start("key", typeof(Microsoft.AppCenter.Crashes.Crashes));
 
                 await App.Database.SaveEntityAsync(new AppDiagnosticsError { Type = "ERROR", Exception = "old", AppErrorTime = DateTime.Now.AddDays(-15) });

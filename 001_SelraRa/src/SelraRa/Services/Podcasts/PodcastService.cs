@@ -91,6 +91,11 @@ namespace SelraRa.Services.Podcasts
             {
                 // Do nothing
             }
+            catch (Exception exc)
+            {
+                // A feed that is not RSS, or an item without a guid or enclosure
+                AppDiagnosticsService.TrackError(exc, "Podcasts", "PodcastService_GetTracksFromRssFeed");
+            }
 
             return null;
         }

@@ -346,7 +346,7 @@ namespace SelraRa.ViewModels.Podcasts
                     TrackTitle = savedMediaItem.DisplayTitle;
                     PodcastTitle = savedMediaItem.Album;
                     PodcastImageUrl = savedMediaItem.ImageUri;
-                    Progress = position * 100 / duration;
+                    Progress = position * 100.0 / duration;
 
                     setPositionTexts(TimeSpan.FromSeconds(position), TimeSpan.FromSeconds(duration));
                 }

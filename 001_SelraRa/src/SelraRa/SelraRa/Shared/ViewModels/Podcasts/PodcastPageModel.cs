@@ -95,6 +95,7 @@ namespace SelraRa.ViewModels.Podcasts
 
                     if (this.Tracks == null)
                     {
+                        this.IsRefreshing = false;
                         return;
                     }
 
