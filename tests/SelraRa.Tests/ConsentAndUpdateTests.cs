@@ -27,6 +27,8 @@ namespace SelraRa.Tests
                 appData = host.DataFolder;
                 host.WaitForScreen("Accept all");
                 Assert.DoesNotContain("[analytics]", host.Log);
+                host.Type("back");
+                Assert.Contains("== ConsentPage ==", host.Screen());
                 Assert.Contains("[launcher] open https://www.onetrust.example/privacy", host.Type("tap privacy policy"));
                 host.Type("tap Manage my settings");
                 host.Type("tap Switch on 2");
@@ -83,22 +85,19 @@ namespace SelraRa.Tests
         public void ANewerStoreVersionIsSuggestedOnce()
         {
             string appData;
-            using (var host = HostSession.Started("--store-version 1.1.0"))
+            using (var host = new HostSession("--store-version 1.1.0"))
             {
                 appData = host.DataFolder;
-                host.Type("wait 2");
-                Assert.DoesNotContain("SuggestUpdatePopupPage", host.Screen());
-            }
-            using (var host = new HostSession("--store-version 1.2.0", appData))
-            {
                 host.WaitForScreen("There is a newer version of this app available.");
                 host.Type("tap Not now");
             }
-            using (var host = new HostSession("--store-version 1.2.0", appData))
+            using (var host = new HostSession("--store-version 1.1.0", appData))
             {
                 host.Type("wait 2");
                 Assert.DoesNotContain("SuggestUpdatePopupPage", host.Screen());
             }
+            using (var host = new HostSession("--store-version 1.2.0", appData))
+                host.WaitForScreen("There is a newer version of this app available.");
         }
     }
 

@@ -36,7 +36,17 @@ namespace SelraRa.Framework.Views.Converters
                 };
                 span.GestureRecognizers.Add(new TapGestureRecognizer
                 {
-                    Command = new Command(async () => await Launcher.OpenAsync(url))
+                    Command = new Command(async () =>
+                    {
+                        try
+                        {
+                            await Launcher.OpenAsync(url);
+                        }
+                        catch (UriFormatException)
+                        {
+                            // not a whole address: nothing to open
+                        }
+                    })
                 });
                 formattedString.Spans.Add(span);
 

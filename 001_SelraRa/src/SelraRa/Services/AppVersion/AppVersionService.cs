@@ -52,7 +52,8 @@ namespace SelraRa.Services.AppVersion
             await appSettingsService.SetStringValue("AppSetting_AppVersion_LastSuggestedVersion", latestVersionString);
             if (string.IsNullOrWhiteSpace(lastSuggestedVersionString))
             {
-                return;
+                // nothing suggested before: suggest this version
+                lastSuggestedVersionString = "0.0";
             }
             if (System.Version.Parse(lastSuggestedVersionString) >= latestVersion)
             {

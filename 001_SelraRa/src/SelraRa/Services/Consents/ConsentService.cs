@@ -75,6 +75,7 @@ namespace SelraRa.Services.Consents
                 }
                 string oneTrustApiVersion = await appSettingsService.GetStringValue("AppSetting_OneTrust_ApiVersion", "6.7.0");
             
+                CMPSDK.sharedInstance.OneTrustEventsSubscription -= HandleConsentSdkEvents;
                 CMPSDK.sharedInstance.OneTrustEventsSubscription += HandleConsentSdkEvents;
                 Dictionary<string, string> consentSdkOptions = new Dictionary<string, string>()
                 {

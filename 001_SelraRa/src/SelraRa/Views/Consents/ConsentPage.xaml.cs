@@ -19,7 +19,7 @@ namespace SelraRa.Views.Consents
 
         protected override bool OnBackButtonPressed()
         {
-            return false;
+            return true;
         }
     }
 }
