@@ -96,7 +96,7 @@ namespace SelraRa.Views.Stories
             {
                 try
                 {
-                    var message = new EmailMessage { To = new List<string> { url.Replace("mailto:", "") } };
+                    var message = new EmailMessage { To = new List<string> { url.Replace("mailto:", "").Split('?')[0] } };
                     Email.ComposeAsync(message);
                 }
                 catch (FeatureNotSupportedException)
@@ -127,7 +127,7 @@ namespace SelraRa.Views.Stories
                 if (aridMatch.Success)
                 {
                     if (queryCollection.AllKeys.Contains("type"))
-                        url = url.Replace("type=" + queryCollection["type"], "type=app");
+                        url = url.Replace("type=" + queryCollection["type"].ToLowerInvariant(), "type=app");
                     else if (url.Contains("?"))
                         url = url + "&type=app";
                     else

@@ -55,7 +55,7 @@ namespace SelraRa.Views.Settings
                 {
                     Email.ComposeAsync(new EmailMessage
                     {
-                        To = new List<string> { url.Replace("mailto:", "") }
+                        To = new List<string> { url.Replace("mailto:", "").Split('?')[0] }
                     });
                 }
                 catch (FeatureNotSupportedException)

@@ -260,7 +260,7 @@ namespace SelraRa
             {
                 if (queryString.AllKeys.Contains("type"))
                 {
-                    url = url.Replace("type=" + queryString["type"], "type=app");
+                    url = url.Replace("type=" + queryString["type"].ToLower(), "type=app");
                 }
                 else if (url.Contains("?"))
                 {

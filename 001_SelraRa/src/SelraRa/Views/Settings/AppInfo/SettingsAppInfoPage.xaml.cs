@@ -30,7 +30,14 @@ namespace SelraRa.Views.Settings.AppInfo
 
 		async void OnEmailUsButtonClicked(object sender, EventArgs e)
 		{
-			await Email.ComposeAsync(new EmailMessage { Subject = $"{viewModel.AppName} {viewModel.AppVersion}" });
+			try
+			{
+				await Email.ComposeAsync(new EmailMessage { Subject = $"{viewModel.AppName} {viewModel.AppVersion}" });
+			}
+			catch (FeatureNotSupportedException)
+			{
+				// Email is not supported on this device
+			}
 		}
 
 		async void OnGitHubButtonClicked(object sender, EventArgs e)
