@@ -23,16 +23,16 @@ namespace SelraRa.Infrastructure.Database
             }
         }
 
-        static readonly List<Type> initialized = new List<Type>();
+        static readonly System.Collections.Concurrent.ConcurrentDictionary<Type, bool> initialized = new System.Collections.Concurrent.ConcurrentDictionary<Type, bool>();
         async Task initializeAsync(Type tableType)
         {
-            if (!initialized.Contains(tableType))
+            if (!initialized.ContainsKey(tableType))
             {
                 if (!Database.TableMappings.Any(m => m.MappedType.Name == tableType.Name))
                 {
                     await Database.CreateTablesAsync(CreateFlags.None, tableType).ConfigureAwait(false);
                 }
-                initialized.Add(tableType);
+                initialized.TryAdd(tableType, true);
             }
         }
 
