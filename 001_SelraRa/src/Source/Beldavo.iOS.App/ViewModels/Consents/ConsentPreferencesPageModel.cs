@@ -146,7 +146,7 @@ namespace SelraRa.ViewModels.Consents
             var preferences = consentService.LoadPreferencesPageData();
             foreach (var group in preferences.Groups)
             {
-                if (!(!string.IsNullOrEmpty(group.Status) && group.Status.Contains("always")) && consentService.ConsentForCategoryExistsInPreferences(group.GroupId))
+                if ((string.IsNullOrEmpty(group.Status) || !group.Status.Contains("always")) && consentService.ConsentForCategoryExistsInPreferences(group.GroupId))
                 {
                     group.Status = consentService.GetConsentForCategoryFromPreferences(group.GroupId) ? "active" : "inactive";
                 }
