@@ -1,8 +1,25 @@
-using System.Collections.Generic;using System.Linq;using System.Threading.Tasks;using Android.App;
-using Android.OS;using Android.Runtime;using Android.Util;using SelraRa.Infrastructure.Configuration;using SelraRa.Services.AppDiagnostics;
-using SelraRa.Services.Notifications;using Java.Lang.Ref;using IE.Imobile.Extremepush;using IE.Imobile.Extremepush.Api.Model;
-using Android.Content;using SelraRa.Models.Notifications;using Microsoft.AppCenter;using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter.Crashes;using MvvmHelpers;using Plugin.CurrentActivity;using AndroidX.Preference;using SelraRa.Services.Consents;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Android.App;
+using Android.OS;
+using Android.Runtime;
+using Android.Util;
+using SelraRa.Infrastructure.Configuration;
+using SelraRa.Services.AppDiagnostics;
+using SelraRa.Services.Notifications;
+using Java.Lang.Ref;
+using IE.Imobile.Extremepush;
+using IE.Imobile.Extremepush.Api.Model;
+using Android.Content;
+using SelraRa.Models.Notifications;
+using Microsoft.AppCenter;
+using Microsoft.AppCenter.Analytics;
+using Microsoft.AppCenter.Crashes;
+using MvvmHelpers;
+using Plugin.CurrentActivity;
+using AndroidX.Preference;
+using SelraRa.Services.Consents;
 using Xamarin.Forms;
 
 namespace SelraRa.Droid.FenraTec
