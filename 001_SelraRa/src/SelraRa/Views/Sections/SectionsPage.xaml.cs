@@ -1,97 +1,49 @@
-using SelraRa.Framework.Controls;
-using CustomTabbedView = SelraRa.Framework.Controls.CustomTabbedView;
-using SelraRa.Services.Navigation;
+using SelraRa.Services.Manifests;
 using SelraRa.ViewModels.Sections;
-using SelraRa.Views.Home;
-using SelraRa.Views.Podcasts;
 using System;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-
+using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using SelraRa.Framework.Controls.CustomTabbedView;
 namespace SelraRa.Views.Sections
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SectionsPage : ContentPage, CustomTabbedView.IActivePage
+    public partial class SectionsPage : ContentPage, IActivePage
     {
-		private void InitializeComponent()
-		{
-			var nameScope = NameScope.GetNameScope(this) ?? new NameScope();
-			NameScope.SetNameScope(this, nameScope);
-			nameScope.RegisterName("SectionsPageName", this);
-			if (StyleId == null)
-				StyleId = "SectionsPageName";
+        SectionsPageViewModel viewModel;
+        bool appeared;
 
-			NavigationPage.SetBackButtonTitle(this, "");
-			this.SetAppThemeColor(BackgroundColorProperty, ResourceColor("Light_BackgroundContent"), ResourceColor("Dark_BackgroundContent"));
-			NavigationPage.SetTitleView(this, new TitleView());
+        public SectionsPage()
+        {
+            InitializeComponent();
+            appeared = false;
 
-			var sectionWithoutSubsections = new DataTemplate(CreateSectionWithoutSubsectionsCell);
-			Resources.Add("SectionWithoutSubsections", sectionWithoutSubsections);
-			var sectionWithSubsections = new DataTemplate(CreateSectionWithSubsectionsCell);
-			Resources.Add("SectionWithSubsections", sectionWithSubsections);
-			var subsection = new DataTemplate(CreateSubsectionCell);
-			Resources.Add("Subsection", subsection);
-			var subsectionsExpander = new DataTemplate(CreateSubsectionsExpanderCell);
-			Resources.Add("SubsectionsExpander", subsectionsExpander);
+            BindingContext = this.viewModel = new SectionsPageViewModel(Navigation);
+        }
 
-			var cellSelector = new SectionsCellDataTemplateSelector
-			{
-				SectionWithoutSubsections = sectionWithoutSubsections,
-				SectionWithSubsections = sectionWithSubsections,
-				Subsection = subsection,
-				SubsectionsExpander = subsectionsExpander
-			};
-			Resources.Add("CellSelector", cellSelector);
+        public async void TabAppearing() {
+            if(!appeared)
+            {
+                ManifestService.ReloadEvent += ManifestService_ReloadEvent;
+                appeared = true;
+            }
+            await viewModel.LoadSections(false);
+        }
 
-			var grid = new Grid
-			{
-				RowSpacing = 0
-			};
-			grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-			grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-			grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-			grid.SetAppThemeColor(BackgroundColorProperty, ResourceColor("Light_BackgroundContent"), ResourceColor("Dark_BackgroundContent"));
+        private async void ManifestService_ReloadEvent(object sender, EventArgs e)
+        {
+            await viewModel.LoadSections(true);
+        }
 
-			var separator = new BoxView
-			{
-				Style = (Style)Application.Current.Resources["NavigationBarHairlineSeparator"]
-			};
-			Grid.SetRow(separator, 0);
-			grid.Children.Add(separator);
-
-			bool isIOS = Device.RuntimePlatform == Device.iOS;
-			bool isTablet = Device.Idiom == TargetIdiom.Tablet;
-
-			var listView = new ListView
-			{
-				HasUnevenRows = true,
-				SeparatorVisibility = SeparatorVisibility.None,
-				ItemTemplate = cellSelector,
-				Header = new ContentView
-				{
-					HeightRequest = isTablet ? (isIOS ? 12 : 0) : (isIOS ? 8 : 0)
-				},
-				Footer = new ContentView
-				{
-					HeightRequest = isTablet ? 20 : 8
-				}
-			};
-			Grid.SetRow(listView, 1);
-			listView.SetBinding(ListView.ItemsSourceProperty, "Sections");
-			listView.ItemSelected += ListView_ItemSelected;
-			listView.SetAppThemeColor(BackgroundColorProperty, ResourceColor("Light_BackgroundContent"), ResourceColor("Dark_BackgroundContent"));
-			grid.Children.Add(listView);
-
-			var podcastPlayer = new PodcastPlayerView();
-			Grid.SetRow(podcastPlayer, 2);
-			grid.Children.Add(podcastPlayer);
-
-			Content = grid;
-		}
-
-		static Color ResourceColor(string key) => (Color)Application.Current.Resources[key];
-
-	}
+        private void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            // don't do anything if we just de-selected the row
+            if (e.SelectedItem != null)
+            {
+                // do something with the selection
+                viewModel.ItemSelected.Execute(e.SelectedItem);
+                // de-select the row
+                ((ListView)sender).SelectedItem = null;
+            }
+        }
+    }
 }
