@@ -43,9 +43,9 @@ namespace SelraRa.Services.Notifications
             foreach (var category in notificationCategories)
             {
                 // Does not exist?
-                var buyNotExist = await (await App.Database.Collection<NotificationCategory>()).Where(w => w.Name == category.Name).CountAsync() == 0;
+                var categoryNotExist = await (await App.Database.Collection<NotificationCategory>()).Where(w => w.Name == category.Name).CountAsync() == 0;
 
-                if (buyNotExist)
+                if (categoryNotExist)
                 {
                     await App.Database.SaveEntityAsync(new NotificationCategory
                     {
@@ -191,11 +191,11 @@ namespace SelraRa.Services.Notifications
                     var url = item.Url.ToLower().Replace(Constants.App_AppUrlScheme + ":", "https:");
 
                     // Supported URL?
-                    if (Uri.TryCreate(url, UriKind.Absolute, out var test))
+                    if (Uri.TryCreate(url, UriKind.Absolute, out var uri))
                     {
-                        var collection = HttpUtility.ParseQueryString(test.Query);
+                        var collection = HttpUtility.ParseQueryString(uri.Query);
 
-                        Match matchId = Regex.Match(test.ToString().ToLowerInvariant(), @"arid-(\d+)\.html");
+                        Match matchId = Regex.Match(uri.ToString().ToLowerInvariant(), @"arid-(\d+)\.html");
 
                         // Supported URL?
                         if (matchId.Success)

@@ -53,9 +53,9 @@ namespace SelraRa.Services.Podcasts
                 using (StringReader reader = new StringReader(result))
                 using (XmlReader xmlReader = XmlReader.Create(reader, readerSettings))
                 {
-                    var test = (PodcastRss)serializer.Deserialize(xmlReader);
+                    var rss = (PodcastRss)serializer.Deserialize(xmlReader);
 
-                    return test.Channel.Item.Take(50).Select(s => new PodcastTrackViewModel
+                    return rss.Channel.Item.Take(50).Select(s => new PodcastTrackViewModel
                     {
                         IsPlaying = false,
                         IsStopped = true,

@@ -19,10 +19,10 @@ namespace SelraRa.Views.News.TabletTemplates {
             SetValue(PaddingProperty, new Thickness(0.0));
             SetValue(BackgroundColorProperty, Color.Transparent);
 
-            StackLayout sout = new StackLayout();
-            sout.SetValue(StackLayout.SpacingProperty, 0.0);
-            sout.SetValue(MarginProperty, new Thickness(0.0, 0.0, 0.0, 12.0));
-            sout.SetBinding(BackgroundColorProperty, new Binding("SuperdashboardMainColor",
+            StackLayout stackLayout = new StackLayout();
+            stackLayout.SetValue(StackLayout.SpacingProperty, 0.0);
+            stackLayout.SetValue(MarginProperty, new Thickness(0.0, 0.0, 0.0, 12.0));
+            stackLayout.SetBinding(BackgroundColorProperty, new Binding("SuperdashboardMainColor",
                 converter: GetResource<IValueConverter>("StringToColorConverter"),
                 source: CreateSectionViewSource()));
 
@@ -74,13 +74,13 @@ namespace SelraRa.Views.News.TabletTemplates {
             leadLabel.SetValue(Label.FormattedTextProperty, fs);
             grid.Children.Add(leadLabel);
 
-            sout.Children.Add(grid);
+            stackLayout.Children.Add(grid);
 
             BoxView boxView = new BoxView();
             boxView.Style = GetResource<Style>("HairlineSeparator");
             boxView.SetValue(MarginProperty, new Thickness(20.0, 0.0));
             boxView.SetValue(VisualElement.BackgroundColorProperty, new Color(0.6, 0.6, 0.6, 1.0));
-            sout.Children.Add(boxView);
+            stackLayout.Children.Add(boxView);
 
             Grid itemsGrid = new Grid();
             itemsGrid.SetValue(Grid.ColumnDefinitionsProperty, new ColumnDefinitionCollectionTypeConverter().ConvertFromInvariantString("*,auto,*,auto,*"));
@@ -90,9 +90,9 @@ namespace SelraRa.Views.News.TabletTemplates {
             itemsGrid.Children.Add(CreateItem(2, "NewsItem3"));
             itemsGrid.Children.Add(CreateVerticalSeparator(3));
             itemsGrid.Children.Add(CreateItem(4, "NewsItem4"));
-            sout.Children.Add(itemsGrid);
+            stackLayout.Children.Add(itemsGrid);
 
-            SetValue(ContentProperty, sout);
+            SetValue(ContentProperty, stackLayout);
         }
 
         private Frame CreateBadge(string titlePath, string colorKey, string text) {
